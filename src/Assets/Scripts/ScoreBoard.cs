@@ -43,7 +43,7 @@ public class ScoreBoard : MonoBehaviour {
     Remove ();
   }
 
-  IEnumerator SyncScoreBoard () {
+  public IEnumerator SyncScoreBoard () {
     while (playerNames.length==0) yield return null;
     scrStrA=scrStrB=string.Empty;
     string[] newPlayerIDs = new string[playerIDs.length];

@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Drives the host's command loop as a user would, and gives back what it printed.
+public static class Host
+{
+	public static string Run(string scene, string commands)
+	{
+		Shell.Start(scene);
+		return More(commands);
+	}
+
+	public static string More(string commands)
+	{
+		StringWriter output = new StringWriter();
+		TextWriter old = Console.Out;
+		Console.SetOut(output);
+		try
+		{
+			foreach (string line in commands.Split('\n')) Shell.Execute(line);
+		}
+		finally
+		{
+			Console.SetOut(old);
+		}
+		return output.ToString();
+	}
+
+	public static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+}
