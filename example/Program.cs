@@ -71,7 +71,7 @@ public static class Shell
 			case "touch": Input.AddTouch(int.Parse(a[1]), (TouchPhase)Enum.Parse(typeof(TouchPhase), a[2], true), new Vector2(F(a[3]), F(a[4]))); break;
 			case "press": Input.Press(a[1]); break;
 			case "release": Input.Release(a[1]); break;
-			case "axis": Input.SetAxis(a[1], F(a[2])); break;
+			case "axis": Input.SetAxis(string.Join(" ", a.Skip(1).Take(a.Count - 2)), F(a[a.Count - 1])); break;
 			case "platform": Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), a[1], true); break;
 			case "screen": Console.Write(Screen()); break;
 			case "where":

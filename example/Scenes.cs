@@ -29,7 +29,11 @@ public static partial class Scenes
 	internal static GameObject Obj(string name, GameObject parent = null, string tag = null)
 	{
 		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
+		if (parent != null)
+		{
+			go.transform.parent = parent.transform;
+			go.transform.localPosition = Vector3.zero;
+		}
 		if (tag != null) go.tag = tag;
 		return go;
 	}

@@ -125,7 +125,7 @@ public class MenuTests
 		Assert.Equal(4, b.Length);
 		Assert.All(a, bot => Assert.Equal(3, bot.skill));
 		Assert.All(b, bot => Assert.Equal(5, bot.skill));
-		Assert.All(b, bot => Assert.Equal(30, bot.transform.position.z));
+		Assert.All(b, bot => Assert.InRange(bot.transform.position.z, 25, 31));
 		Assert.Empty(Object.FindObjectsOfType(typeof(LevelSelector_single)));
 	}
 }

@@ -117,9 +117,9 @@ public class ScoreBoard_single : MonoBehaviour
 		string playerStr;
 		for (i=0; i<playersA.length; i++)
 		{
-			playerStr = "bot";
+			playerStr = "bot" + i;
 			if (i==0) playerStr = "Player";
-			scrStrA += playerStr + i + " : " + killsA[i] + " / " + deathsA[i] + "\n".ToString();
+			scrStrA += playerStr + " : " + killsA[i] + " / " + deathsA[i] + "\n".ToString();
 		}
 		for (i=0; i<playersB.length; i++) scrStrB += "bot" + i + " : " + killsB[i] + " / " + deathsB[i] + "\n".ToString();
 	}

@@ -8,6 +8,11 @@ public class Ragdoll : MonoBehaviour {
     public GameObject cam;
     public Transform vig;
 
+    void Start()
+    {
+        Destroy(gameObject, 5);
+    }
+
     IEnumerator CameraON()
     {
         cam.active = true;
