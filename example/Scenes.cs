@@ -95,8 +95,24 @@ public static partial class Scenes
 	internal static GameObject BotPrefab()
 	{
 		GameObject bot = Engine.Prefab("Bot");
-		Add<Bot>(bot);
+		Bot b = Add<Bot>(bot);
+		Add<CharacterController>(bot).center = new Vector3(0, 1, 0);
+		b.ragDoll = BotRagdollPrefab();
+		b.teamMatA = new Material { name = "TeamA", color = new Color(0, 0.5882353f, 1) };
+		b.teamMatB = new Material { name = "TeamB", color = new Color(1, 0.5882353f, 0) };
 		return bot;
+	}
+
+	// A bot's ragdoll: its body takes the team material; no camera or vignette shows.
+	private static GameObject BotRagdollPrefab()
+	{
+		GameObject doll = Engine.Prefab("BotRagdoll");
+		Ragdoll r = Add<Ragdoll>(doll);
+		r.bodyMesh = Obj("body", doll);
+		Add<Renderer>(r.bodyMesh);
+		r.vig = Obj("vig", doll).transform;
+		Add<Rigidbody>(doll);
+		return doll;
 	}
 
 	// Spawners facing each other across the origin.
