@@ -110,7 +110,7 @@ namespace UnityEngine
 	{
 		internal static int lastViewID;
 		internal static NetworkPlayer player;
-		internal static bool isServer;
+		public static bool isServer { get; private set; }
 		private static bool isClient;
 		private static UdpClient socket;
 		internal static int maxConnections;
@@ -126,6 +126,7 @@ namespace UnityEngine
 			isServer = isClient = false;
 			player = new NetworkPlayer();
 			lastViewID = lastPlayer = 0;
+			lastSend = 0;
 			peers.Clear();
 			messages.Clear();
 			MasterServer.hosts.Clear();
@@ -182,6 +183,7 @@ namespace UnityEngine
 			peers.Clear();
 			bool was = isServer || isClient;
 			isServer = isClient = false;
+			player = new NetworkPlayer();
 			if (was) Engine.Broadcast("OnDisconnectedFromServer");
 		}
 

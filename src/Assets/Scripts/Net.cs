@@ -512,7 +512,7 @@ public class Net : MonoBehaviour
 								dupe = true;
 							}
 						}
-						if (wepSlot[i] > wepSlot.Length)
+						if (wepSlot[i] > wepSlot.Length + 7)
 						{
 							wepSlot[i] = prev;
 						}
