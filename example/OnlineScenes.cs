@@ -97,8 +97,18 @@ public static partial class Scenes
 		return mesh;
 	}
 
-	// A remote player joins this server.
+	// A remote player joins this server: its player object, owned by it, then OnPlayerConnected.
 	public static void Peer()
 	{
+		GameObject net = GameObject.Find("Net");
+		if (!Network.isServer || net == null)
+		{
+			Console.WriteLine("not a server");
+			return;
+		}
+		NetworkPlayer peer = Network.AddPeer();
+		Network.InstantiateFor(peer, net.GetComponent<Net>().prefab, Vector3.zero, Quaternion.identity);
+		Console.WriteLine("peer " + peer + " joins");
+		Network.Connected(peer);
 	}
 }

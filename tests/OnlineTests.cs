@@ -10,6 +10,7 @@ using Xunit;
 public class OnlineTests
 {
 	private const string Create = "frames 2\nclick Create Game\nwait 5\n";
+	private const string Join = Create + "peer\nwait 5\n";
 	private const string Games = "frames 2\ngame Alpha 3 8\ngame Full 16 16";
 	private const string Connect = "click 1159 67\nframes 2\nwait 5\n";
 
@@ -27,6 +28,13 @@ public class OnlineTests
 	private static ScoreBoard Board() { return Host.Get<ScoreBoard>("ScoreBoardObj"); }
 	private static Player[] Players() { return ((Player[])Object.FindObjectsOfType(typeof(Player))); }
 	private static Player Me() { return Players().Single(p => p.netIsMine); }
+	private static Player Remote() { return Players().Single(p => !p.netIsMine); }
+
+	// The remote player's synced state, as its OnSerializeNetworkView would read it.
+	private static void Sync(Player p, Vector3 position, float moveY)
+	{
+		p.OnSerializeNetworkView(BitStream.Reading(100, position, 0f, moveY, 0f, 0f), new NetworkMessageInfo());
+	}
 
 	// Net.Start waits for the master server's echo before it reads the figures and fetches the
 	// games every 3 s: frames run until what it shows holds (or 10 s have passed).
@@ -164,5 +172,100 @@ public class OnlineTests
 		MasterServer.RequestHostList("ValueSquadStrikeOnline");
 		Assert.Empty(MasterServer.PollHostList());
 		Assert.Equal(Level("main"), Application.loadedLevel);
+	}
+
+	[Fact]
+	public void ARemotePlayerJoinsInThirdPersonOnTheSmallerTeamUnderAMarkerRunsAndShowsItsGun()
+	{
+		Lobby(Join);
+		Player me = Me(), remote = Remote();
+		Assert.Equal(("A", "B"), (me.tag, remote.tag));
+		Assert.Equal("B", (string)Board().playerTeams[1]);
+		Assert.True(remote.tp.active);
+		Assert.False(remote.fp);
+		Assert.Same(remote.spin, remote.guns[0].transform.parent);
+		Assert.NotNull(GameObject.Find("removableObj/Player_run_res(Clone)/Marker(Clone)"));
+		Assert.Null(GameObject.Find("removableObj/Player/Marker(Clone)"));
+		Sync(remote, remote.transform.position, 1);
+		Host.More("frames 3\nrpc Player SendChangeGun 2 6\nframes 1");
+		Assert.Equal((1f, 5f), (remote.animation["run"].weight, remote.animation["run"].speed));
+		Assert.True(remote.guns[6].active);
+		Assert.False(remote.guns[0].active);
+	}
+
+	[Fact]
+	public void RunPlaysBackwardsWhenTheRemoteBacksAndStopsWhenItStands()
+	{
+		Lobby(Join);
+		Player remote = Remote();
+		Sync(remote, remote.transform.position, -1);
+		Host.More("frames 1");
+		Assert.Equal(-5, remote.animation["run"].speed);
+		Assert.InRange(remote.animation["run"].time, 0.79f, 0.81f);
+		Sync(remote, remote.transform.position, 0);
+		Host.More("frames 1");
+		Assert.Equal((0f, 0f), (remote.animation["run"].weight, remote.animation["run"].time));
+	}
+
+	[Fact]
+	public void ShootingAnEnemyToDeathCountsTheKillTellsTheOthersAndEndsTheGameAtTheLimit()
+	{
+		Lobby(Join);
+		Board().killLimit = 1;
+		Vector3 at = Me().transform.position;
+		Sync(Remote(), new Vector3(at.x, 0, at.z + 10), 0);
+		string output = Host.More("wait 2\npress mouse0\nwait 0.3\nrelease mouse0\npress tab\nframes 1\nscreen");
+		Assert.Contains("35.75", output);
+		Assert.Contains("RPC SyncPrivateScore -> Others (AllocatedID: 2, AllocatedID: 1)", output);
+		Assert.Contains("RPC PopUpKillLog -> Others (Player, Player_run_res(Clone), True)", output);
+		Assert.Contains("RPC GameEnd -> Others (True)", output);
+		Assert.Contains("Box (176, 108, 448, 576) \"Player : 1 / 0\\n\"", output);
+		Assert.Contains("Box (656, 108, 448, 576) \"Player_run_res(Clone) : 0 / 1\\n\"", output);
+	}
+
+	[Fact]
+	public void AnAllyInTheLineOfFireTakesNoDamageAndTiesJoinTeamA()
+	{
+		Lobby(Join + "peer\nwait 5");
+		Player ally = Players().Single(p => !p.netIsMine && p.tag == "A");
+		Vector3 at = Me().transform.position;
+		Sync(ally, new Vector3(at.x, 0, at.z + 10), 0);
+		string output = Host.More("wait 2\npress mouse0\nwait 0.5\nrelease mouse0\nframes 1");
+		Assert.Contains("RPC SendFireSfx", output);
+		Assert.DoesNotContain("Killed", output);
+		Assert.Equal(100, ally.currentHealth);
+	}
+
+	[Fact]
+	public void AClientShowsTheBoardTheKillLogItsOwnScoreAndTheGameEndThenDisconnects()
+	{
+		Listed(Games);
+		string screen = Host.More(Connect + "rpc ScoreBoardObj SendScoreBoard \"Ann : 2 / 0\" \"Bob : 0 / 2\"\nrpc ScoreBoardObj PopUpKillLog Ann Bob true\n"
+			+ "rpc ScoreBoardObj SyncPrivateScore \"AllocatedID: 1\" \"AllocatedID: 7\"\nrpc ScoreBoardObj SyncPrivateScore \"AllocatedID: 8\" \"AllocatedID: 7\"\n"
+			+ "press tab\nframes 1\nscreen\nrelease tab");
+		Assert.Contains("Box (176, 108, 448, 576) \"Ann : 2 / 0\"", screen);
+		Assert.Contains("GUIText KillLog (640.0, 720.0) \"Ann Killed Bob\"", screen);
+		Assert.Equal(new Color(0, 150f / 255f, 1), Host.Get<GUIText>("KillLog").font.material.color);
+		Assert.Equal((0, 1), (Board().privateKills, Board().privateDeaths));
+		Host.More("wait 3.5");
+		Assert.True(Host.Get<GUIText>("KillLog").pixelOffset.y > 730);
+		screen = Host.More("rpc ScoreBoardObj GameEnd true\nwait 7\nscreen");
+		Assert.Contains("\"Defeat !\"", screen);
+		Assert.Contains("Button (1064, 594, 180, 90) \"Disconnect\"", screen);
+		Assert.Equal((1, 0, 1), (PlayerPrefs.GetInt("lost"), PlayerPrefs.GetInt("won"), PlayerPrefs.GetInt("privateDeaths")));
+		screen = Host.More("click Disconnect\nframes 2\nclick Armory\nframes 2\nscreen");
+		Assert.False(Board().isEnd);
+		Assert.Contains("\"Lose : 1\"", screen);
+		Assert.Contains("\"Deaths : 1\"", screen);
+	}
+
+	[Fact]
+	public void ARemotePlayerLeavingIsMarkedDisconnectedAndItsObjectsGo()
+	{
+		string output = Lobby(Join + "drop 1\nwait 1\npress tab\nframes 1\nscreen");
+		Assert.Contains("RemoveRPCs 1", output);
+		Assert.Contains("Label (100, 20, 1000, 100) \"B : Player_run_res(Clone) : Disconnected\"", output);
+		Assert.Contains("Box (656, 108, 448, 576) \"\"", output);
+		Assert.Single(Players());
 	}
 }
