@@ -1,5 +1,5 @@
 // The console host: registers the scenes, loads the first one, then runs one command a line
-// from standard input (see README.md) until its end.
+// from standard input (see README.md) until its end, when the application quits.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,6 +14,7 @@ public static class Program
 		Shell.Start(args.Length > 0 ? args[0] : "LevelSelector_single");
 		string line;
 		while ((line = Console.ReadLine()) != null) Shell.Execute(line);
+		Engine.Quit();
 	}
 }
 

@@ -140,6 +140,9 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Live()) if (!mb.destroyed) Call(mb, name, args);
 		}
 
+		// The application quits: every behaviour hears it.
+		public static void Quit() { Broadcast("OnApplicationQuit"); }
+
 		public static void Frame()
 		{
 			frame++;
