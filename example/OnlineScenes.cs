@@ -44,12 +44,8 @@ public static partial class Scenes
 	{
 		GameObject player = Engine.Prefab("Player_run_res");
 		Player p = Add<Player>(player);
-		p.guiSkin = new GUISkin();
+		Rig(p, player);
 		p.marker = Engine.Prefab("Marker");
-		HudPrefabs(out p.joy, out p.joyBase, out p.fireBtn, out p.adsBtn, out p.ammoBg, out p.hpBg, out p.pauseBtn, out p.sbBtn);
-		p.bld = Engine.Prefab("Blood");
-		Body(player, out p.camAxis0, out p.armAxis0, out p.armAxis1, out p.armAxis2, out p.cam, out p.camTf, out p.lvlCam, out p.gunCam, out p.fp, out p.tp);
-		Guns(p.armAxis2, out p.guns, out p.bolt, out p.flashPos, out p.flashPar, out p.flash);
 		p.body = Obj("body", p.tp).transform;
 		p.spin = Obj("spin", p.body.gameObject).transform;
 		p.spin.localPosition = new Vector3(0, 1.2f, 0);
@@ -62,30 +58,7 @@ public static partial class Scenes
 		p.bodyMeshFp = Mesh("bodyMeshFp", p.armAxis2.gameObject);
 		p.bodyMeshTp = Mesh("bodyMeshTp", p.body.gameObject);
 		p.texB = Tex("teamB");
-		p.flashSize = Enumerable.Repeat(new Vector2(0.8f, 1.2f), 11).ToArray();
-		p.boltPos = Enumerable.Repeat(-0.05f, 11).ToArray();
-		p.relTime = Enumerable.Repeat(1.5f, 11).ToArray();
-		p.isHG = (bool[])handgun.Clone();
-		p.fireSfx = Enumerable.Range(0, 11).Select(i => new AudioClip { name = "fire" + i }).ToArray();
-		p.sfxVol = Enumerable.Repeat(1f, 11).ToArray();
-		p.magCap = (int[])magazine.Clone();
-		p.mag = (int[])magazine.Clone();
-		p.amo = Enumerable.Repeat(200, 11).ToArray();
-		p.fireRate = (float[])rpm.Clone();
-		p.rec = Enumerable.Repeat(1f, 11).ToArray();
-		p.acu = Enumerable.Repeat(new Vector2(1, 2), 11).ToArray();
-		p.dmgs = (float[])damage.Clone();
-		p.adsPos = Enumerable.Repeat(new Vector3(0, 1.25f, 0.35f), 11).ToArray();
 		p.tpGunsPos = Enumerable.Repeat(new Vector3(0.1f, 0, 0.4f), 11).ToArray();
-		p.tpGunsScl = Enumerable.Repeat(1f, 11).ToArray();
-		p.rtcl = Obj("Reticle", player);
-		Add<GUITexture>(p.rtcl).texture = Tex("reticle");
-		p.scrVig = Add<GUITexture>(Obj("Vignette", player));
-		p.scrVig.texture = Tex("vignette");
-		p.ragDoll = RagdollPrefab();
-		Add<CharacterController>(player).center = new Vector3(0, 1, 0);
-		Add<AudioSource>(player);
-		Add<Animation>(player)["run"].length = 0.8f;
 		Add<NetworkView>(player).observed = p;
 		return player;
 	}

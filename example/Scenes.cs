@@ -142,37 +142,44 @@ public static partial class Scenes
 		GameObject player = Obj("Player_run_res_single", null, "A");
 		player.transform.position = new Vector3(0, 0, -30);
 		Player_single p = Add<Player_single>(player);
-		p.guiSkin = new GUISkin();
-		p.rtclTex = Tex("reticle");
+		Rig(p, player);
+		p.rtclTex = p.rtcl.guiTexture.texture as Texture2D;
 		p.scopeTex = Tex("scope");
-		HudPrefabs(out p.joy, out p.joyBase, out p.fireBtn, out p.adsBtn, out p.ammoBg, out p.hpBg, out p.pauseBtn, out p.sbBtn);
-		p.bld = Engine.Prefab("Blood");
 		p.hitSfx = new AudioClip { name = "hit" };
-		Body(player, out p.camAxis0, out p.armAxis0, out p.armAxis1, out p.armAxis2, out p.cam, out p.camTf, out p.lvlCam, out p.gunCam, out p.fp, out p.tp);
-		Guns(p.armAxis2, out p.guns, out p.bolt, out p.flashPos, out p.flashPar, out p.flash);
-		p.flashSize = Enumerable.Repeat(new Vector2(0.8f, 1.2f), 11).ToArray();
-		p.boltPos = Enumerable.Repeat(-0.05f, 11).ToArray();
-		p.relTime = Enumerable.Repeat(1.5f, 11).ToArray();
-		p.isHG = (bool[])handgun.Clone();
-		p.fireSfx = Enumerable.Range(0, 11).Select(i => new AudioClip { name = "fire" + i }).ToArray();
-		p.sfxVol = Enumerable.Repeat(1f, 11).ToArray();
-		p.magCap = (int[])magazine.Clone();
-		p.mag = (int[])magazine.Clone();
-		p.amo = Enumerable.Repeat(200, 11).ToArray();
-		p.fireRate = (float[])rpm.Clone();
-		p.rec = Enumerable.Repeat(1f, 11).ToArray();
-		p.acu = Enumerable.Repeat(new Vector2(1, 2), 11).ToArray();
-		p.dmgs = (float[])damage.Clone();
-		p.adsPos = Enumerable.Repeat(new Vector3(0, 1.25f, 0.35f), 11).ToArray();
 		p.tpGunsPos = new Vector3[11];
-		p.tpGunsScl = Enumerable.Repeat(1f, 11).ToArray();
-		p.rtcl = Obj("Reticle", player);
-		Add<GUITexture>(p.rtcl).texture = p.rtclTex;
-		p.scrVig = Add<GUITexture>(Obj("Vignette", player));
-		p.scrVig.texture = Tex("vignette");
-		p.ragDoll = RagdollPrefab();
-		CharacterController ctrl = Add<CharacterController>(player);
-		ctrl.center = new Vector3(0, 1, 0);
+	}
+
+	// What the offline and the online player share (fields of the same names): the HUD prefabs,
+	// the first-person rig, the guns and their figures, reticle, vignette, ragdoll and body.
+	internal static void Rig(MonoBehaviour p, GameObject player)
+	{
+		System.Action<string, object> set = (field, value) => p.GetType().GetField(field).SetValue(p, value);
+		GameObject joy, joyBase, fireBtn, adsBtn, ammoBg, hpBg, pauseBtn, sbBtn;
+		HudPrefabs(out joy, out joyBase, out fireBtn, out adsBtn, out ammoBg, out hpBg, out pauseBtn, out sbBtn);
+		Transform camAxis0, armAxis0, armAxis1, armAxis2, camTf, flashPar;
+		GameObject cam, fp, tp;
+		Camera lvlCam, gunCam;
+		Body(player, out camAxis0, out armAxis0, out armAxis1, out armAxis2, out cam, out camTf, out lvlCam, out gunCam, out fp, out tp);
+		GameObject[] guns;
+		Transform[] bolt, flashPos, flash;
+		Guns(armAxis2, out guns, out bolt, out flashPos, out flashPar, out flash);
+		GameObject rtcl = Obj("Reticle", player);
+		Add<GUITexture>(rtcl).texture = Tex("reticle");
+		GUITexture scrVig = Add<GUITexture>(Obj("Vignette", player));
+		scrVig.texture = Tex("vignette");
+		object[] values = { new GUISkin(), joy, joyBase, fireBtn, adsBtn, ammoBg, hpBg, pauseBtn, sbBtn, Engine.Prefab("Blood"),
+			camAxis0, armAxis0, armAxis1, armAxis2, cam, camTf, lvlCam, gunCam, fp, tp, guns, bolt, flashPos, flashPar, flash,
+			Enumerable.Repeat(new Vector2(0.8f, 1.2f), 11).ToArray(), Enumerable.Repeat(-0.05f, 11).ToArray(), Enumerable.Repeat(1.5f, 11).ToArray(),
+			(bool[])handgun.Clone(), Enumerable.Range(0, 11).Select(i => new AudioClip { name = "fire" + i }).ToArray(), Enumerable.Repeat(1f, 11).ToArray(),
+			(int[])magazine.Clone(), (int[])magazine.Clone(), Enumerable.Repeat(200, 11).ToArray(), (float[])rpm.Clone(), Enumerable.Repeat(1f, 11).ToArray(),
+			Enumerable.Repeat(new Vector2(1, 2), 11).ToArray(), (float[])damage.Clone(), Enumerable.Repeat(new Vector3(0, 1.25f, 0.35f), 11).ToArray(),
+			Enumerable.Repeat(1f, 11).ToArray(), rtcl, scrVig, RagdollPrefab() };
+		string[] fields = { "guiSkin", "joy", "joyBase", "fireBtn", "adsBtn", "ammoBg", "hpBg", "pauseBtn", "sbBtn", "bld",
+			"camAxis0", "armAxis0", "armAxis1", "armAxis2", "cam", "camTf", "lvlCam", "gunCam", "fp", "tp", "guns", "bolt", "flashPos", "flashPar", "flash",
+			"flashSize", "boltPos", "relTime", "isHG", "fireSfx", "sfxVol", "magCap", "mag", "amo", "fireRate", "rec", "acu", "dmgs", "adsPos",
+			"tpGunsScl", "rtcl", "scrVig", "ragDoll" };
+		for (int i = 0; i < fields.Length; i++) set(fields[i], values[i]);
+		Add<CharacterController>(player).center = new Vector3(0, 1, 0);
 		Add<AudioSource>(player);
 		Add<Animation>(player)["run"].length = 0.8f;
 	}
