@@ -4,11 +4,6 @@ using Xunit;
 
 public class BotTests
 {
-	private static string Clicks(float x, float y, int n)
-	{
-		return string.Concat(Enumerable.Repeat("click " + x + " " + y + "\nframes 1\n", n));
-	}
-
 	private static ScoreBoard_single Board() { return Host.Get<ScoreBoard_single>("ScoreBoardObj"); }
 
 	private static Bot[] Bots(string tag)
@@ -77,7 +72,7 @@ public class BotTests
 	[Fact]
 	public void KillLimitEndsTheMatchSavesTheFiguresAndDisconnectShowsThemInTheArmory()
 	{
-		Play(Clicks(1235, 200, 4) + Clicks(657, 626, 3), 9);
+		Play(Host.Clicks(1235, 200, 4) + Host.Clicks(657, 626, 3), 9);
 		Bot[] b = Bots("B");
 		Assert.Equal(8, b.Length);
 		for (int i = 0; i < 5; i++) Hit(b[i], 200);

@@ -30,5 +30,11 @@ public static class Host
 		return output.ToString();
 	}
 
+	// n clicks at a GUI point, a frame each.
+	public static string Clicks(float x, float y, int n)
+	{
+		return string.Concat(System.Linq.Enumerable.Repeat("click " + x + " " + y + "\nframes 1\n", n));
+	}
+
 	public static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 }

@@ -4,22 +4,17 @@ using Xunit;
 
 public class MenuTests
 {
-	private static string Clicks(float x, float y, int n)
-	{
-		return string.Concat(Enumerable.Repeat("click " + x + " " + y + "\nframes 1\n", n));
-	}
-
 	private static LevelSelector_single Menu() { return Host.Get<LevelSelector_single>("LevelSelector"); }
 
 	[Fact]
 	public void MenuCountsStayWithinTheirLimits()
 	{
-		Host.Run("LevelSelector_single", "frames 2\n" + Clicks(657, 200, 4) + Clicks(657, 422, 3) + Clicks(1235, 422, 7) + Clicks(1235, 626, 17));
+		Host.Run("LevelSelector_single", "frames 2\n" + Host.Clicks(657, 200, 4) + Host.Clicks(657, 422, 3) + Host.Clicks(1235, 422, 7) + Host.Clicks(1235, 626, 17));
 		Assert.Equal(0, Menu().botA);
 		Assert.Equal(1, Menu().botSkillA);
 		Assert.Equal(9, Menu().botSkillB);
 		Assert.Equal(100, Menu().matchPoint);
-		Host.More(Clicks(657, 626, 20) + Clicks(914, 200, 2));
+		Host.More(Host.Clicks(657, 626, 20) + Host.Clicks(914, 200, 2));
 		Assert.Equal(5, Menu().matchPoint);
 		Assert.Equal(2, Menu().botA);
 	}
@@ -27,11 +22,11 @@ public class MenuTests
 	[Fact]
 	public void LevelArrowsChangeThePictureAndBackgroundAndBackLoadsChoose()
 	{
-		string screen = Host.Run("LevelSelector_single", "frames 2\n" + Clicks(447, 299, 2) + "screen");
+		string screen = Host.Run("LevelSelector_single", "frames 2\n" + Host.Clicks(447, 299, 2) + "screen");
 		Assert.Equal(1, Menu().lvlNum);
 		Assert.Contains("Box (102, 199, 307, 200) \"[level1]\"", screen);
 		Assert.Contains("GUITexture Background(Clone) (0, 0, 0, 0) [bg1]", screen);
-		Host.More(Clicks(63, 299, 3));
+		Host.More(Host.Clicks(63, 299, 3));
 		Assert.Equal(0, Menu().lvlNum);
 		Host.More("click Back\nframes 1");
 		Assert.Equal(0, Application.loadedLevel);
@@ -59,13 +54,13 @@ public class MenuTests
 	{
 		Shell.Start("LevelSelector_single");
 		PlayerPrefs.SetInt("privateKills_single", 20);
-		string screen = Host.More("frames 2\nclick Armory\nframes 1\n" + Clicks(232, 577, 1) + Clicks(349, 577, 1) + "frames 2\nscreen");
+		string screen = Host.More("frames 2\nclick Armory\nframes 1\n" + Host.Clicks(232, 577, 1) + Host.Clicks(349, 577, 1) + "frames 2\nscreen");
 		Assert.Equal(new[] { 3, 1, 2 }, LevelSelector_single.wepSlot);
 		Assert.Contains("\"Lock [Rank : 3]\"", screen);
 		Assert.Contains("Button (873, 543, 233, 69) \"Weapon locked\"", screen);
 		Host.More("click Weapon locked\nframes 2");
 		Assert.Equal(0, PlayerPrefs.GetInt("wepPri"));
-		Host.More(Clicks(232, 577, 1) + Clicks(814, 577, 9) + Clicks(814, 577, 1));
+		Host.More(Host.Clicks(232, 577, 1) + Host.Clicks(814, 577, 9) + Host.Clicks(814, 577, 1));
 		Assert.Equal(new[] { 0, 1, 10 }, LevelSelector_single.wepSlot);
 	}
 
@@ -74,7 +69,7 @@ public class MenuTests
 	{
 		Shell.Start("LevelSelector_single");
 		PlayerPrefs.SetInt("privateKills_single", 30);
-		Host.More("frames 2\nclick Armory\nframes 1\n" + Clicks(349, 577, 1) + "click Back\nframes 1");
+		Host.More("frames 2\nclick Armory\nframes 1\n" + Host.Clicks(349, 577, 1) + "click Back\nframes 1");
 		Assert.Equal(3, PlayerPrefs.GetInt("wepPri"));
 		LevelSelector_single.wepSlot[0] = 0;
 		Application.LoadLevel("LevelSelector_single");
@@ -116,7 +111,7 @@ public class MenuTests
 	[Fact]
 	public void PlayLoadsTheLevelWithTheChosenBotsAndMatchPoint()
 	{
-		Host.Run("LevelSelector_single", "frames 2\n" + Clicks(1235, 626, 1) + Clicks(914, 200, 1) + Clicks(1235, 422, 2) + "click Play\nframes 3");
+		Host.Run("LevelSelector_single", "frames 2\n" + Host.Clicks(1235, 626, 1) + Host.Clicks(914, 200, 1) + Host.Clicks(1235, 422, 2) + "click Play\nframes 3");
 		Assert.Equal(2, Application.loadedLevel);
 		Assert.Equal(25, Host.Get<ScoreBoard_single>("ScoreBoardObj").killLimit);
 		Bot[] a = GameObject.FindGameObjectsWithTag("A").Select(g => g.GetComponent<Bot>()).Where(b => b != null).ToArray();
