@@ -71,7 +71,7 @@ namespace UnityEngine
 		}
 
 		// Builds objects as a scene would hold them: Awake runs once all are built.
-		public static void Build(Action build)
+		private static void Build(Action build)
 		{
 			building = true;
 			try { build(); }
