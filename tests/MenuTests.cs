@@ -54,11 +54,10 @@ public class MenuTests
 	{
 		Shell.Start("LevelSelector_single");
 		PlayerPrefs.SetInt("privateKills_single", 20);
-		string screen = Host.More("frames 2\nclick Armory\nframes 1\n" + Host.Clicks(232, 577, 1) + Host.Clicks(349, 577, 1) + "frames 2\nscreen");
+		string screen = Host.More("frames 2\nclick Armory\nframes 1\n" + Host.Clicks(232, 577, 1) + Host.Clicks(349, 577, 1) + Host.Clicks(989, 577, 1) + "screen");
 		Assert.Equal(new[] { 3, 1, 2 }, LevelSelector_single.wepSlot);
 		Assert.Contains("\"Lock [Rank : 3]\"", screen);
 		Assert.Contains("Button (873, 543, 233, 69) \"Weapon locked\"", screen);
-		Host.More("click Weapon locked\nframes 2");
 		Assert.Equal(0, PlayerPrefs.GetInt("wepPri"));
 		Host.More(Host.Clicks(232, 577, 1) + Host.Clicks(814, 577, 9) + Host.Clicks(814, 577, 1));
 		Assert.Equal(new[] { 0, 1, 10 }, LevelSelector_single.wepSlot);

@@ -163,8 +163,10 @@ namespace UnityEngine
 				if (rb != null) g.transform.position += rb.velocity * Time.deltaTime;
 			}
 			Network.Tick();
-			GUI.BeginFrame();
-			foreach (MonoBehaviour mb in Live().Where(b => b.started && b.enabled)) if (!mb.destroyed) Call(mb, "OnGUI");
+			bool input = GUI.BeginFrame();
+			GUIPass();
+			// A click's event pass is followed by the repaint pass that draws what it changed, as in Unity.
+			if (input && !GUI.BeginFrame()) GUIPass();
 			Input.EndFrame();
 			foreach (KeyValuePair<Object, double> due in destroyQueue.Where(d => d.Value <= time + 1e-6).ToList())
 			{
@@ -172,6 +174,11 @@ namespace UnityEngine
 				DestroyNow(due.Key);
 			}
 			if (pendingLevel >= 0) LoadNow(pendingLevel);
+		}
+
+		private static void GUIPass()
+		{
+			foreach (MonoBehaviour mb in Live().Where(b => b.started && b.enabled)) if (!mb.destroyed) Call(mb, "OnGUI");
 		}
 
 		internal static void Step(Coroutine c)

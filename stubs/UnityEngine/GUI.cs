@@ -96,13 +96,15 @@ namespace UnityEngine
 			typed = typedNext = null;
 		}
 
-		internal static void BeginFrame()
+		// True when the frame has a click or typed text: its event pass is followed by a repaint pass.
+		internal static bool BeginFrame()
 		{
 			lastFrame = drawing = new List<GUICall>();
 			click = clickNext;
 			clickNext = null;
 			typed = typedNext;
 			typedNext = null;
+			return click != null || typed != null;
 		}
 
 		private static void Record(string kind, Rect rect, string text)
