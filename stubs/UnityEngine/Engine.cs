@@ -166,7 +166,11 @@ namespace UnityEngine
 			bool input = GUI.BeginFrame();
 			GUIPass();
 			// A click's event pass is followed by the repaint pass that draws what it changed, as in Unity.
-			if (input && !GUI.BeginFrame()) GUIPass();
+			if (input)
+			{
+				GUI.BeginFrame();
+				GUIPass();
+			}
 			Input.EndFrame();
 			foreach (KeyValuePair<Object, double> due in destroyQueue.Where(d => d.Value <= time + 1e-6).ToList())
 			{
