@@ -83,6 +83,8 @@ public class BotTests
 		Assert.Equal(-99, GameObject.Find("removableObj/Player_run_res_single").transform.position.y);
 		Assert.False(GameObject.Find("removableObj/Player_run_res_single/fp/GameObject/Camera").camera.enabled);
 		Assert.True(GameObject.Find("LevelCam").camera.enabled);
+		Host.More("press escape\nframes 1\nrelease escape\nclick Resume\nframes 1\naxis Vertical 1\nwait 1\naxis Vertical 0");
+		Assert.Equal(-99, GameObject.Find("removableObj/Player_run_res_single").transform.position.y);
 		Assert.Equal(14, PlayerPrefs.GetInt("privateKills_single"));
 		Assert.Equal(0, PlayerPrefs.GetInt("privateDeaths_single"));
 		Assert.Equal(1, PlayerPrefs.GetInt("privateWon_single"));

@@ -255,6 +255,7 @@ public class OnlineTests
 		Assert.Equal((1, 0, 1), (PlayerPrefs.GetInt("lost"), PlayerPrefs.GetInt("won"), PlayerPrefs.GetInt("privateDeaths")));
 		screen = Host.More("click Disconnect\nframes 2\nclick Armory\nframes 2\nscreen");
 		Assert.False(Board().isEnd);
+		Assert.Equal(3, MasterServer.PollHostList()[0].connectedPlayers);
 		Assert.Contains("\"Lose : 1\"", screen);
 		Assert.Contains("\"Deaths : 1\"", screen);
 	}

@@ -92,6 +92,11 @@ namespace UnityEngine
 
 		public void RPC(string name, RPCMode mode, params object[] args)
 		{
+			if (!Network.isServer && Network.server == null)
+			{
+				Debug.Log("Can't send RPC function since no connection was started");
+				return;
+			}
 			bool local = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.isServer);
 			if (mode != RPCMode.All && mode != RPCMode.AllBuffered && !local)
 				Debug.Log("RPC " + name + " -> " + (mode == RPCMode.Server ? "Server" : "Others") + " (" + string.Join(", ", args.Select(Network.Show)) + ")");
@@ -111,7 +116,7 @@ namespace UnityEngine
 		internal static int lastViewID;
 		internal static NetworkPlayer player;
 		public static bool isServer { get; private set; }
-		private static bool isClient;
+		internal static HostData server;
 		private static UdpClient socket;
 		internal static int maxConnections;
 		private static int lastPlayer;
@@ -123,7 +128,8 @@ namespace UnityEngine
 		{
 			if (socket != null) socket.Dispose();
 			socket = null;
-			isServer = isClient = false;
+			isServer = false;
+			server = null;
 			player = new NetworkPlayer();
 			lastViewID = lastPlayer = 0;
 			lastSend = 0;
@@ -169,7 +175,7 @@ namespace UnityEngine
 				Later(() => Engine.Broadcast("OnFailedToConnect", NetworkConnectionError.TooManyConnectedPlayers));
 				return;
 			}
-			isClient = true;
+			server = host;
 			player = new NetworkPlayer { index = host.connectedPlayers };
 			host.connectedPlayers++;
 			Later(() => Engine.Broadcast("OnConnectedToServer"));
@@ -181,8 +187,10 @@ namespace UnityEngine
 			socket = null;
 			MasterServer.hosts.RemoveAll(h => h.local);
 			peers.Clear();
-			bool was = isServer || isClient;
-			isServer = isClient = false;
+			bool was = isServer || server != null;
+			if (server != null) server.connectedPlayers--;
+			isServer = false;
+			server = null;
 			player = new NetworkPlayer();
 			if (was) Engine.Broadcast("OnDisconnectedFromServer");
 		}
@@ -252,7 +260,7 @@ namespace UnityEngine
 			return Convert.ChangeType(arg, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
-		internal static bool Connected() { return isClient || (isServer && peers.Count > 0); }
+		internal static bool Connected() { return server != null || (isServer && peers.Count > 0); }
 
 		internal static void Tick()
 		{

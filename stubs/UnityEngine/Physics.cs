@@ -33,6 +33,7 @@ namespace UnityEngine
 
 		public void Move(Vector3 motion)
 		{
+			if (!enabled) return;
 			Vector3 pos = transform.position + motion;
 			float bottom = pos.y + center.y - height / 2;
 			if (bottom < 0) pos.y -= bottom;
