@@ -45,7 +45,7 @@ public static class Shell
 		{
 			Run(a);
 		}
-		catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is ArgumentOutOfRangeException || ex is IndexOutOfRangeException)
+		catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is ArgumentException || ex is IndexOutOfRangeException)
 		{
 			Console.WriteLine("? " + line);
 		}

@@ -152,6 +152,10 @@ public class MatchTests
 			Host.More("touch 2 Began 800 400\nframes 1\ntouch 2 Moved 900 400\nframes 1\ntouch 2 Ended 900 400\nframes 10");
 			Assert.True(Player().toAngY > yaw + 1, "aim mode " + mode);
 		}
+		Host.More("touch 2 Began 800 400\nframes 1\ntouch 2 Moved 900 400\nframes 1");
+		float held = Player().toAngY;
+		Host.More("frames 10");
+		Assert.True(Player().toAngY > held + 1, "a finger held on the stick keeps turning");
 	}
 
 	[Fact]

@@ -1,6 +1,8 @@
 // Stand-in for Unity's Input: keys, mouse buttons, axes and touches, all set by the host.
-// A key or button is held from the next frame until released; a touch lasts one frame.
+// A key or button is held from the next frame until released; a finger stays down, Stationary,
+// until it ends.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -45,13 +47,15 @@ namespace UnityEngine
 			Vector2 last;
 			Vector2 delta = phase != TouchPhase.Began && lastPosition.TryGetValue(fingerId, out last) ? position - last : Vector2.zero;
 			lastPosition[fingerId] = position;
+			current.RemoveAll(t => t.fingerId == fingerId);
 			current.Add(new Touch { fingerId = fingerId, phase = phase, position = position, deltaPosition = delta });
 		}
 
 		internal static void EndFrame()
 		{
 			down.Clear();
-			current = new List<Touch>();
+			current = current.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
+				.Select(t => new Touch { fingerId = t.fingerId, phase = TouchPhase.Stationary, position = t.position }).ToList();
 		}
 
 		public static bool GetKey(string name) { return held.Contains(name); }

@@ -239,6 +239,7 @@ namespace UnityEngine
 		// An RPC from another peer arrives at a view: the typed arguments become the method's parameter types.
 		public static void Arrive(NetworkView view, string name, string[] args)
 		{
+			if (!isServer && server == null) { Console.WriteLine("not connected"); return; }
 			MethodInfo method = view.gameObject.components.OfType<MonoBehaviour>()
 				.SelectMany(mb => Engine.Methods(mb.GetType(), name)).FirstOrDefault(m => m.IsDefined(typeof(RPC), true));
 			if (method == null) { Debug.Log("RPC call failed because the function '" + name + "' does not exist in any script attached to'" + view.gameObject.name + "'"); return; }
