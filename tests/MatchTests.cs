@@ -141,7 +141,9 @@ public class MatchTests
 		Transform player = GameObject.Find(PlayerPath).transform;
 		Assert.Equal(new Rect(120, 120, 160, 160), GameObject.Find("removableObj/JoystickBase(Clone)").guiTexture.pixelInset);
 		Assert.InRange(player.position.z, -21, -19);
-		Host.More("touch 1 Ended 200 280\nframes 1");
+		Host.More("touch 3 Began 300 500\nframes 1");
+		Assert.Equal(new Rect(220, 420, 160, 160), GameObject.Find("removableObj/Joystick(Clone)").guiTexture.pixelInset);
+		Host.More("touch 1 Ended 200 280\ntouch 3 Ended 300 500\nframes 1");
 		float z = player.position.z;
 		Host.More("frames 10");
 		Assert.Equal(z, player.position.z);

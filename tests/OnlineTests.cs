@@ -102,6 +102,8 @@ public class OnlineTests
 		Assert.Contains("GUIText New Game Object (1216.6, 703.2) \"30 / 200\"", Shell.Screen());
 		Host.More("touch 1 Began 200 200\nframes 1\ntouch 1 Moved 200 280\nframes 1\ntouch 1 Stationary 200 280\nframes 2");
 		Assert.True(me.transform.position.z > -30);
+		Host.More("touch 2 Began 1000 670\nwait 3");
+		Assert.Equal(2, me.slot);
 		Assert.Contains("\"PauseMenu\"", Host.More("touch 0 Began 40 590\nframes 1\nscreen"));
 		Host.More("click Resume\nframes 2");
 		Assert.False(me.showMenu);

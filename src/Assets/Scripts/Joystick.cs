@@ -14,12 +14,13 @@ public class Joystick : MonoBehaviour {
         defaultRect = gui.pixelInset;
     }
 
-    // defaultRect has been moved: the knob rests there from now on
+    // defaultRect has been moved to a thumb that landed: the knob rests there and takes that thumb
     public void New()
     {
         if (!gui) gui = guiTexture;
         gui.pixelInset = defaultRect;
         position = Vector2.zero;
+        fingerId = -1;
     }
 
     void Update()

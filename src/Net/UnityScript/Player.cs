@@ -518,11 +518,11 @@ public class Player : MonoBehaviour
 						}
 						if (hitPrev)
 						{
-							StartCoroutine_Auto(ChangeGun(1));
+							StartCoroutine_Auto(ChangeGun(-1));
 						}
 						if (hitNext)
 						{
-							StartCoroutine_Auto(ChangeGun(-1));
+							StartCoroutine_Auto(ChangeGun(1));
 						}
 						if (hitReload)
 						{
