@@ -92,7 +92,7 @@ namespace UnityEngine
 
 		public void RPC(string name, RPCMode mode, params object[] args)
 		{
-			if (!Network.isServer && Network.server == null)
+			if (!Network.Started())
 			{
 				Debug.Log("Can't send RPC function since no connection was started");
 				return;
@@ -116,7 +116,7 @@ namespace UnityEngine
 		internal static int lastViewID;
 		internal static NetworkPlayer player;
 		public static bool isServer { get; private set; }
-		internal static HostData server;
+		private static HostData server;
 		private static UdpClient socket;
 		internal static int maxConnections;
 		private static int lastPlayer;
@@ -187,7 +187,7 @@ namespace UnityEngine
 			socket = null;
 			MasterServer.hosts.RemoveAll(h => h.local);
 			peers.Clear();
-			bool was = isServer || server != null;
+			bool was = Started();
 			if (server != null) server.connectedPlayers--;
 			isServer = false;
 			server = null;
@@ -239,7 +239,7 @@ namespace UnityEngine
 		// An RPC from another peer arrives at a view: the typed arguments become the method's parameter types.
 		public static void Arrive(NetworkView view, string name, string[] args)
 		{
-			if (!isServer && server == null) { Console.WriteLine("not connected"); return; }
+			if (!Started()) { Console.WriteLine("not connected"); return; }
 			MethodInfo method = view.gameObject.components.OfType<MonoBehaviour>()
 				.SelectMany(mb => Engine.Methods(mb.GetType(), name)).FirstOrDefault(m => m.IsDefined(typeof(RPC), true));
 			if (method == null) { Debug.Log("RPC call failed because the function '" + name + "' does not exist in any script attached to'" + view.gameObject.name + "'"); return; }
@@ -260,6 +260,9 @@ namespace UnityEngine
 			if (type == typeof(NetworkViewID)) return new NetworkViewID(int.Parse(arg));
 			return Convert.ChangeType(arg, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
+
+		// A server was started or this program joined one.
+		internal static bool Started() { return isServer || server != null; }
 
 		internal static bool Connected() { return server != null || (isServer && peers.Count > 0); }
 
