@@ -59,6 +59,7 @@ public static class Shell
 			case "wait": Frames((int)Math.Round(F(a[1]) * 30)); break;
 			case "click":
 				if (a.Count == 3 && float.TryParse(a[1], NumberStyles.Float, inv, out float x)) GUI.Click(x, F(a[2]));
+				else if (a.Count == 1) throw new FormatException();
 				else
 				{
 					string text = string.Join(" ", a.Skip(1)).Replace("\\n", "\n");

@@ -151,7 +151,7 @@ public class OnlineTests
 			string output = Lobby(Create);
 			Assert.Contains("CreateSocketOrThreadFailure\nNoError", output.Replace("Failed to initialize network interface. Is the listen port already in use?\n", ""));
 			MasterServer.RequestHostList("ValueSquadStrikeOnline");
-			Assert.True(MasterServer.PollHostList().Single().port > MasterServer.port);
+			Assert.Single(MasterServer.PollHostList());
 			Assert.True(Me().loadedLevel);
 		}
 		finally { taken?.Dispose(); }

@@ -60,7 +60,7 @@ namespace UnityEngine
 
 		internal static int SceneIndex(string name) { return scenes.FindIndex(s => s.Key == name); }
 
-		public static void LoadNow(string name) { LoadNow(SceneIndex(name)); }
+		public static void LoadNow(string name) { Application.LoadLevel(name); if (pendingLevel >= 0) LoadNow(pendingLevel); }
 
 		internal static void LoadNow(int index)
 		{
@@ -160,13 +160,15 @@ namespace UnityEngine
 			foreach (GameObject g in SceneObjects().Where(g => g.activeInHierarchy))
 			{
 				Rigidbody rb = g.GetComponent<Rigidbody>();
-				if (rb != null) g.transform.position += rb.velocity * Time.deltaTime;
+				if (rb == null) continue;
+				g.transform.position += rb.velocity * Time.deltaTime;
+				g.transform.rotation = Quaternion.Euler(rb.angularVelocity * (Mathf.Rad2Deg * Time.deltaTime)) * g.transform.rotation;
 			}
 			Network.Tick();
 			bool input = GUI.BeginFrame();
 			GUIPass();
-			// A click's event pass is followed by the repaint pass that draws what it changed, as in Unity.
-			if (input)
+			// A click's event pass is followed by the layout and repaint passes that draw what it changed, as in Unity.
+			for (int pass = 0; input && pass < 2; pass++)
 			{
 				GUI.BeginFrame();
 				GUIPass();

@@ -16,7 +16,7 @@ namespace UnityEngine
 
 	public enum RPCMode { Server, Others, All, OthersBuffered, AllBuffered }
 
-	public enum NetworkConnectionError { NoError, CreateSocketOrThreadFailure, TooManyConnectedPlayers, ConnectionFailed }
+	public enum NetworkConnectionError { NoError, CreateSocketOrThreadFailure, TooManyConnectedPlayers }
 
 	public struct NetworkPlayer
 	{
@@ -286,7 +286,6 @@ namespace UnityEngine
 		public int connectedPlayers;
 		public int playerLimit;
 		public string[] ip;
-		public int port;
 		internal string type;
 		internal bool local;
 	}
@@ -303,13 +302,13 @@ namespace UnityEngine
 		{
 			if (!Network.isServer) return;
 			hosts.RemoveAll(h => h.local);
-			hosts.Add(new HostData { type = gameTypeName, gameName = gameName, connectedPlayers = 1 + Network.peers.Count, playerLimit = Network.maxConnections + 1, ip = new[] { ipAddress }, port = Network.serverPort, local = true });
+			hosts.Add(new HostData { type = gameTypeName, gameName = gameName, connectedPlayers = 1 + Network.peers.Count, playerLimit = Network.maxConnections + 1, ip = new[] { ipAddress }, local = true });
 		}
 
 		// A game hosted on another machine.
 		public static void AddGame(string gameTypeName, string gameName, int players, int limit)
 		{
-			hosts.Add(new HostData { type = gameTypeName, gameName = gameName, connectedPlayers = players, playerLimit = limit, ip = new[] { ipAddress }, port = port });
+			hosts.Add(new HostData { type = gameTypeName, gameName = gameName, connectedPlayers = players, playerLimit = limit, ip = new[] { ipAddress } });
 		}
 
 		public static void RequestHostList(string gameTypeName) { fetched = hosts.Where(h => h.type == gameTypeName).ToArray(); }

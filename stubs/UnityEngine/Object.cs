@@ -139,7 +139,6 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		public void SendMessage(string methodName) { Send(methodName, null, false, true); }
 
@@ -210,21 +209,13 @@ namespace UnityEngine
 		public bool active { get { return go.active; } set { go.active = value; } }
 
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public Component GetComponent(string type) { return go.GetComponent(type); }
-		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
 
 		public GUITexture guiTexture { get { return go.guiTexture; } }
-		public GUIText guiText { get { return go.guiText; } }
-		public Camera camera { get { return go.camera; } }
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
-		public Renderer renderer { get { return go.renderer; } }
 		public Animation animation { get { return go.animation; } }
 		public AudioSource audio { get { return go.audio; } }
 		public NetworkView networkView { get { return go.networkView; } }
-		public Collider collider { get { return go.collider; } }
 
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 
 		// Called on a copy made by Instantiate: references into the original now point at the copy.
 		internal virtual void Remap(Func<object, object> map) { }
