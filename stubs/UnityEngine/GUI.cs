@@ -96,7 +96,7 @@ namespace UnityEngine
 			typed = typedNext = null;
 		}
 
-		// True when the frame has a click or typed text: its event pass is followed by a repaint pass.
+		// True when the frame has a click or typed text: its event pass is followed by a layout and a repaint pass.
 		internal static bool BeginFrame()
 		{
 			lastFrame = drawing = new List<GUICall>();

@@ -216,7 +216,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return go.audio; } }
 		public NetworkView networkView { get { return go.networkView; } }
 
-
 		// Called on a copy made by Instantiate: references into the original now point at the copy.
 		internal virtual void Remap(Func<object, object> map) { }
 	}
