@@ -157,7 +157,7 @@ public class MatchTests
 		Host.More("touch 2 Began 800 400\nframes 1\ntouch 2 Moved 900 400\nframes 1");
 		float held = Player().toAngY;
 		Host.More("frames 10");
-		Assert.True(Player().toAngY > held + 1, "a finger held on the stick keeps turning");
+		Assert.True(Player().toAngY > held + 1, "aim mode 2: a finger held away from where it came down keeps turning");
 	}
 
 	[Fact]
