@@ -89,6 +89,12 @@ public static class Shell
 				if (target == null || target.networkView == null) Console.WriteLine(a[1] + " has no NetworkView");
 				else Network.Arrive(target.networkView, a[2], a.Skip(3).ToArray());
 				break;
+			case "sync":
+				GameObject synced = GameObject.Find(a[1]);
+				if (synced == null || synced.networkView == null) Console.WriteLine(a[1] + " has no NetworkView");
+				else Network.Sync(synced.networkView, a.Skip(2).ToArray());
+				break;
+			case "pause": Engine.Pause(); break;
 			default: Console.WriteLine("unknown command " + a[0]); break;
 		}
 	}

@@ -16,18 +16,41 @@ public static class Host
 
 	public static string More(string commands)
 	{
+		return More(() =>
+		{
+			foreach (string line in commands.Split('\n')) Shell.Execute(line);
+		});
+	}
+
+	private static string More(Action run)
+	{
 		StringWriter output = new StringWriter();
 		TextWriter old = Console.Out;
 		Console.SetOut(output);
 		try
 		{
-			foreach (string line in commands.Split('\n')) Shell.Execute(line);
+			run();
 		}
 		finally
 		{
 			Console.SetOut(old);
 		}
 		return output.ToString();
+	}
+
+	// The program itself on the given scene and input: at the input's end the application quits.
+	public static string Main(string scene, string commands)
+	{
+		TextReader old = Console.In;
+		Console.SetIn(new StringReader(commands));
+		try
+		{
+			return More(() => Program.Main(new[] { scene }));
+		}
+		finally
+		{
+			Console.SetIn(old);
+		}
 	}
 
 	// n clicks at a GUI point, a frame each.

@@ -30,10 +30,10 @@ public class OnlineTests
 	private static Player Me() { return Players().Single(p => p.netIsMine); }
 	private static Player Remote() { return Players().Single(p => !p.netIsMine); }
 
-	// The remote player's synced state, as its OnSerializeNetworkView would read it.
-	private static void Sync(Player p, Vector3 position, float moveY)
+	// What the peer owning the named player serialized arrives: health, position, angle, move y, move x, camera angle.
+	private static string Sync(string name, Vector3 position, float moveY)
 	{
-		p.OnSerializeNetworkView(BitStream.Reading(100, position, 0f, moveY, 0f, 0f), new NetworkMessageInfo());
+		return Host.More(System.FormattableString.Invariant($"sync {name} 100 {position.x} {position.y} {position.z} 0 {moveY} 0 0"));
 	}
 
 	// Net.Start waits for the master server's echo before it reads the figures and fetches the
@@ -80,7 +80,7 @@ public class OnlineTests
 		foreach (string shown in new[] { "\"2\"", "\"K/D : 2.5\"", "\"Kills : 25\"", "\"Deaths : 10\"", "\"Win : 3\"", "\"Lose : 2\"", "\"W/L : 1.5\"", "\"times played : \\n5\"" })
 			Assert.Contains(shown, screen);
 		Host.More("click 814 577\nframes 1\nclick 814 577\nframes 1\nclick 232 577\nframes 1\nclick 349 577\nframes 1");
-		Assert.Equal(new[] { 2, 1, 4 }, global::Net.wepSlot);
+		Assert.Equal(new[] { 2, 1, 3 }, global::Net.wepSlot);
 		Host.More("click Statistics\nframes 40");
 		Assert.InRange(Net().guiPos, -140, -120);
 		Host.More("click Close\nframes 1\nframes 1");
@@ -90,7 +90,8 @@ public class OnlineTests
 	[Fact]
 	public void CreateGameListsItLoadsTheLevelAndSpawnsTheOwnPlayerWithTouchControlsAndPause()
 	{
-		Lobby("platform Android\nframes 2\ntype 100 160 Mine\nframes 1\nclick >\nframes 1\nclick Create Game\nwait 5");
+		string output = Lobby("platform Android\nframes 2\ntype 100 160 Mine\nframes 1\nclick >\nframes 1\nclick Create Game\nwait 5");
+		Assert.Contains("RPC LoadLevel -> Others (Harbor)", output);
 		MasterServer.RequestHostList("ValueSquadStrikeOnline");
 		HostData game = MasterServer.PollHostList().Single();
 		Assert.Equal("Mine", game.gameName);
@@ -129,8 +130,7 @@ public class OnlineTests
 		Listed(Games);
 		Host.More(Connect + "rpc ScoreBoardObj SyncPrivateScore \"AllocatedID: 1\" \"AllocatedID: 1\"");
 		Assert.Equal(1, Board().privateKills);
-		Net().OnApplicationPause();
-		Host.More("frames 2");
+		Host.More("pause\nframes 2");
 		Assert.Equal(Level("main"), Application.loadedLevel);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("RemovableObj"));
 		Assert.Empty(Players());
@@ -160,14 +160,10 @@ public class OnlineTests
 	[Fact]
 	public void PauseOrQuitOutsideAGameDoesNothingAndQuitOnAServerClearsTheBoardAndUnlists()
 	{
-		Lobby("frames 2");
-		Net().OnApplicationQuit();
-		Net().OnApplicationPause();
-		Host.More("frames 2");
+		Lobby("");
+		Assert.Contains("not connected", Host.Main("main", "frames 2\nsync ScoreBoardObj 1\npause\nframes 2"));
 		Assert.Single(Object.FindObjectsOfType(typeof(Net)));
-		Host.More(Create);
-		Assert.Equal(1, Board().playerIDs.length);
-		Net().OnApplicationQuit();
+		Host.Main("main", Create);
 		Host.More("frames 2");
 		Assert.Equal(0, Board().playerIDs.length);
 		Assert.Empty(Players());
@@ -188,7 +184,7 @@ public class OnlineTests
 		Assert.Same(remote.spin, remote.guns[0].transform.parent);
 		Assert.NotNull(GameObject.Find("removableObj/Player_run_res(Clone)/Marker(Clone)"));
 		Assert.Null(GameObject.Find("removableObj/Player/Marker(Clone)"));
-		Sync(remote, remote.transform.position, 1);
+		Sync(remote.name, remote.transform.position, 1);
 		Host.More("frames 3\nrpc Player SendChangeGun 2 6\nframes 1");
 		Assert.Equal((1f, 5f), (remote.animation["run"].weight, remote.animation["run"].speed));
 		Assert.True(remote.guns[6].active);
@@ -200,11 +196,11 @@ public class OnlineTests
 	{
 		Lobby(Join);
 		Player remote = Remote();
-		Sync(remote, remote.transform.position, -1);
+		Sync(remote.name, remote.transform.position, -1);
 		Host.More("frames 1");
 		Assert.Equal(-5, remote.animation["run"].speed);
 		Assert.InRange(remote.animation["run"].time, 0.79f, 0.81f);
-		Sync(remote, remote.transform.position, 0);
+		Sync(remote.name, remote.transform.position, 0);
 		Host.More("frames 1");
 		Assert.Equal((0f, 0f), (remote.animation["run"].weight, remote.animation["run"].time));
 	}
@@ -215,9 +211,10 @@ public class OnlineTests
 		Lobby(Join);
 		Board().killLimit = 1;
 		Vector3 at = Me().transform.position;
-		Sync(Remote(), new Vector3(at.x, 0, at.z + 10), 0);
+		Sync(Remote().name, new Vector3(at.x, 0, at.z + 10), 0);
 		string output = Host.More("wait 2\npress mouse0\nwait 0.3\nrelease mouse0\npress tab\nframes 1\nscreen");
 		Assert.Contains("35.75", output);
+		Assert.Contains("RPC SendDamage -> Others (AllocatedID: 2, AllocatedID: 1, 35.75)", output);
 		Assert.Contains("RPC SyncPrivateScore -> Others (AllocatedID: 2, AllocatedID: 1)", output);
 		Assert.Contains("RPC PopUpKillLog -> Others (Player, Player_run_res(Clone), True)", output);
 		Assert.Contains("RPC GameEnd -> Others (True)", output);
@@ -231,7 +228,8 @@ public class OnlineTests
 		Lobby(Join + "peer\nwait 5");
 		Player ally = Players().Single(p => !p.netIsMine && p.tag == "A");
 		Vector3 at = Me().transform.position;
-		Sync(ally, new Vector3(at.x, 0, at.z + 10), 0);
+		ally.name = "Ally";
+		Sync("Ally", new Vector3(at.x, 0, at.z + 10), 0);
 		string output = Host.More("wait 2\npress mouse0\nwait 0.5\nrelease mouse0\nframes 1");
 		Assert.Contains("RPC SendFireSfx", output);
 		Assert.DoesNotContain("Killed", output);

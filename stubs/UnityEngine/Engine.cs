@@ -143,6 +143,9 @@ namespace UnityEngine
 		// The application quits: every behaviour hears it.
 		public static void Quit() { Broadcast("OnApplicationQuit"); }
 
+		// The app goes to the background: every behaviour hears it.
+		public static void Pause() { Broadcast("OnApplicationPause"); }
+
 		public static void Frame()
 		{
 			frame++;

@@ -43,8 +43,8 @@ namespace UnityEngine
 
 		public bool isWriting { get; internal set; }
 
-		// A stream that hands back, in order, the values given (what a peer serialized).
-		public static BitStream Reading(params object[] values)
+		// A stream that hands back, in order, the values typed (what a peer serialized).
+		internal static BitStream Reading(string[] values)
 		{
 			BitStream stream = new BitStream();
 			stream.values.AddRange(values);
@@ -54,7 +54,7 @@ namespace UnityEngine
 		private void Take<T>(ref T value)
 		{
 			if (isWriting) values.Add(value);
-			else value = (T)Convert.ChangeType(values[next++], typeof(T));
+			else value = (T)Convert.ChangeType(values[next++], typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public void Serialize(ref int value) { Take(ref value); }
@@ -62,7 +62,7 @@ namespace UnityEngine
 
 		public void Serialize(ref Vector3 value)
 		{
-			if (isWriting || values[next] is Vector3) { Take(ref value); return; }
+			if (isWriting) { Take(ref value); return; }
 			Take(ref value.x); Take(ref value.y); Take(ref value.z);
 		}
 	}
@@ -98,7 +98,7 @@ namespace UnityEngine
 				return;
 			}
 			bool local = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.isServer);
-			if (mode != RPCMode.All && mode != RPCMode.AllBuffered && !local)
+			if (mode != RPCMode.Server || !local)
 				Debug.Log("RPC " + name + " -> " + (mode == RPCMode.Server ? "Server" : "Others") + " (" + string.Join(", ", args.Select(Network.Show)) + ")");
 			if (local) Run(name, args);
 		}
@@ -246,6 +246,13 @@ namespace UnityEngine
 			ParameterInfo[] ps = method.GetParameters();
 			if (ps.Length != args.Length) { Debug.Log("RPC " + name + " takes " + ps.Length + " arguments"); return; }
 			view.Run(name, ps.Select((p, i) => Parse(args[i], p.ParameterType)).ToArray());
+		}
+
+		// What the peer owning a view serialized arrives: its observed script reads the typed values in order.
+		public static void Sync(NetworkView view, string[] values)
+		{
+			if (!Started()) { Console.WriteLine("not connected"); return; }
+			if (view.observed is MonoBehaviour mb) Engine.Call(mb, "OnSerializeNetworkView", BitStream.Reading(values), new NetworkMessageInfo());
 		}
 
 		private static object Parse(string arg, Type type)

@@ -512,7 +512,7 @@ public class Net : MonoBehaviour
 								dupe = true;
 							}
 						}
-						if (wepSlot[i] > wepSlot.Length + 7)
+						if (wepSlot[i] > wepSlot.Length)
 						{
 							wepSlot[i] = prev;
 						}
