@@ -163,7 +163,7 @@ public class OnlineTests
 		Lobby("");
 		Assert.Contains("not connected", Host.Main("main", "frames 2\nsync ScoreBoardObj 1\npause\nframes 2"));
 		Assert.Single(Object.FindObjectsOfType(typeof(Net)));
-		Host.Main("main", Create);
+		Assert.Contains("RPC LoadLevel -> Others", Host.Main("main", Create));
 		Host.More("frames 2");
 		Assert.Equal(0, Board().playerIDs.length);
 		Assert.Empty(Players());
