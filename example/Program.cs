@@ -84,19 +84,19 @@ public static class Shell
 			case "peer": Scenes.Peer(); break;
 			case "drop": if (!Network.Drop(int.Parse(a[1]))) Console.WriteLine("no peer " + a[1]); break;
 			case "game": MasterServer.AddGame("ValueSquadStrikeOnline", a[1], a.Count > 2 ? int.Parse(a[2]) : 1, a.Count > 3 ? int.Parse(a[3]) : 16); break;
-			case "rpc":
-				GameObject target = GameObject.Find(a[1]);
-				if (target == null || target.networkView == null) Console.WriteLine(a[1] + " has no NetworkView");
-				else Network.Arrive(target.networkView, a[2], a.Skip(3).ToArray());
-				break;
-			case "sync":
-				GameObject synced = GameObject.Find(a[1]);
-				if (synced == null || synced.networkView == null) Console.WriteLine(a[1] + " has no NetworkView");
-				else Network.Sync(synced.networkView, a.Skip(2).ToArray());
-				break;
+			case "rpc": if (View(a[1]) is NetworkView target) Network.Arrive(target, a[2], a.Skip(3).ToArray()); break;
+			case "sync": if (View(a[1]) is NetworkView synced) Network.Sync(synced, a.Skip(2).ToArray()); break;
 			case "pause": Engine.Pause(); break;
 			default: Console.WriteLine("unknown command " + a[0]); break;
 		}
+	}
+
+	// The NetworkView of the named object, where what other peers send arrives.
+	private static NetworkView View(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go == null || go.networkView == null) Console.WriteLine(name + " has no NetworkView");
+		return go == null ? null : go.networkView;
 	}
 
 	// Words split at spaces; "quoted" ones keep theirs.
