@@ -91,9 +91,10 @@ public static class Shell
 		}
 	}
 
-	// The NetworkView of the named object, where what other peers send arrives.
+	// The NetworkView of the named object, where what other peers send arrives once a connection is started.
 	private static NetworkView View(string name)
 	{
+		if (!Network.Started()) { Console.WriteLine("not connected"); return null; }
 		GameObject go = GameObject.Find(name);
 		if (go == null || go.networkView == null) Console.WriteLine(name + " has no NetworkView");
 		return go == null ? null : go.networkView;

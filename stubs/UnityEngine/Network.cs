@@ -239,7 +239,6 @@ namespace UnityEngine
 		// An RPC from another peer arrives at a view: the typed arguments become the method's parameter types.
 		public static void Arrive(NetworkView view, string name, string[] args)
 		{
-			if (Refused()) return;
 			MethodInfo method = view.gameObject.components.OfType<MonoBehaviour>()
 				.SelectMany(mb => Engine.Methods(mb.GetType(), name)).FirstOrDefault(m => m.IsDefined(typeof(RPC), true));
 			if (method == null) { Debug.Log("RPC call failed because the function '" + name + "' does not exist in any script attached to'" + view.gameObject.name + "'"); return; }
@@ -251,15 +250,7 @@ namespace UnityEngine
 		// What the peer owning a view serialized arrives: its observed script reads the typed values in order.
 		public static void Sync(NetworkView view, string[] values)
 		{
-			if (Refused()) return;
 			if (view.observed is MonoBehaviour mb) Engine.Call(mb, "OnSerializeNetworkView", BitStream.Reading(values), new NetworkMessageInfo());
-		}
-
-		// Nothing arrives from other peers before a connection is started.
-		private static bool Refused()
-		{
-			if (!Started()) Console.WriteLine("not connected");
-			return !Started();
 		}
 
 		private static object Parse(string arg, Type type)
@@ -276,7 +267,7 @@ namespace UnityEngine
 		}
 
 		// A server was started or this program joined one.
-		internal static bool Started() { return isServer || server != null; }
+		public static bool Started() { return isServer || server != null; }
 
 		internal static bool Connected() { return server != null || (isServer && peers.Count > 0); }
 
