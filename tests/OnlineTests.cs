@@ -161,7 +161,7 @@ public class OnlineTests
 	public void PauseOrQuitOutsideAGameDoesNothingAndQuitOnAServerClearsTheBoardAndUnlists()
 	{
 		Lobby("");
-		Assert.Contains("not connected", Host.Main("main", "frames 2\nsync ScoreBoardObj 1\npause\nframes 2"));
+		Assert.Contains("not connected", Host.Main("main", "frames 2\nsync Player_run_res(Clone) 100 0 0 10 0 1 1 0\npause\nframes 2"));
 		Assert.Single(Object.FindObjectsOfType(typeof(Net)));
 		Assert.Contains("RPC LoadLevel -> Others", Host.Main("main", Create));
 		Host.More("frames 2");
