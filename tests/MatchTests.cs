@@ -126,8 +126,12 @@ public class MatchTests
 		Assert.InRange(Player().sensitivity, 50, 51);
 		Assert.InRange(AudioListener.volume, 0.5f, 0.51f);
 		Assert.Equal(1, Player().lookInputMode);
+		Vector3 at = Player().transform.position;
+		Host.More("press mouse0\naxis Vertical 1\nframes 5\nrelease mouse0\naxis Vertical 0");
+		Assert.Equal((at, 30), (Player().transform.position, Player().mag[Player().@using]));
 		Host.More("click Resume\nframes 1");
 		Assert.False(Player().showMenu);
+		Assert.True(Player().enableBtns);
 		Host.More("press escape\nframes 2\nclick Disconnect\nframes 2");
 		Assert.Equal(1, Application.loadedLevel);
 	}

@@ -80,7 +80,10 @@ public class OnlineTests
 		foreach (string shown in new[] { "\"2\"", "\"K/D : 2.5\"", "\"Kills : 25\"", "\"Deaths : 10\"", "\"Win : 3\"", "\"Lose : 2\"", "\"W/L : 1.5\"", "\"times played : \\n5\"" })
 			Assert.Contains(shown, screen);
 		Host.More("click 814 577\nframes 1\nclick 814 577\nframes 1\nclick 232 577\nframes 1\nclick 349 577\nframes 1");
-		Assert.Equal(new[] { 2, 1, 3 }, global::Net.wepSlot);
+		Assert.Equal(new[] { 2, 1, 4 }, global::Net.wepSlot);
+		Host.More(Host.Clicks(814, 577, 7));
+		Assert.Equal(new[] { 2, 1, 10 }, global::Net.wepSlot);
+		Assert.Contains("\"SVD\"", Shell.Screen());
 		Host.More("click Statistics\nframes 40");
 		Assert.InRange(Net().guiPos, -140, -120);
 		Host.More("click Close\nframes 1\nframes 1");
@@ -212,14 +215,20 @@ public class OnlineTests
 		Board().killLimit = 1;
 		Vector3 at = Me().transform.position;
 		Sync(Remote().name, new Vector3(at.x, 0, at.z + 10), 0);
-		string output = Host.More("wait 2\npress mouse0\nwait 0.3\nrelease mouse0\npress tab\nframes 1\nscreen");
+		string output = Host.More("wait 2\npress mouse0\nwait 0.3\nrelease mouse0\nframes 1\nscreen");
 		Assert.Contains("35.75", output);
 		Assert.Contains("RPC SendDamage -> Others (AllocatedID: 2, AllocatedID: 1, 35.75)", output);
 		Assert.Contains("RPC SyncPrivateScore -> Others (AllocatedID: 2, AllocatedID: 1)", output);
 		Assert.Contains("RPC PopUpKillLog -> Others (Player, Player_run_res(Clone), True)", output);
 		Assert.Contains("RPC GameEnd -> Others (True)", output);
-		Assert.Contains("Box (176, 108, 448, 576) \"Player : 1 / 0\\n\"", output);
-		Assert.Contains("Box (656, 108, 448, 576) \"Player_run_res(Clone) : 0 / 1\\n\"", output);
+		Assert.Contains("\"Victory !\"", output);
+		Assert.Contains("Box (176, 288, 448, 396) \"Player : 1 / 0\\n\"", output);
+		Assert.Contains("Box (656, 288, 448, 396) \"Player_run_res(Clone) : 0 / 1\\n\"", output);
+		Assert.False(Me().enableBtns);
+		output = Host.More("rpc Player_run_res(Clone) SendDamage 2 1 150\nframes 1\npeer\nwait 3");
+		Assert.Contains("Killed", output);
+		Assert.DoesNotContain("GameEnd -> Others", output);
+		Assert.Contains("RPC GameEnd -> Player 2 (True)", output);
 	}
 
 	[Fact]
@@ -249,11 +258,14 @@ public class OnlineTests
 		Assert.Equal((0, 1), (Board().privateKills, Board().privateDeaths));
 		Host.More("wait 3.5");
 		Assert.True(Host.Get<GUIText>("KillLog").pixelOffset.y > 730);
-		screen = Host.More("rpc ScoreBoardObj GameEnd true\nwait 7\nscreen");
+		screen = Host.More("rpc ScoreBoardObj GameEnd true\npress mouse0\nwait 7\nrelease mouse0\nscreen");
+		Assert.DoesNotContain("SendFireSfx", screen);
+		Assert.False(Me().enableBtns);
 		Assert.Contains("\"Defeat !\"", screen);
 		Assert.Contains("Button (1064, 594, 180, 90) \"Disconnect\"", screen);
 		Assert.Equal((1, 0, 1), (PlayerPrefs.GetInt("lost"), PlayerPrefs.GetInt("won"), PlayerPrefs.GetInt("privateDeaths")));
-		screen = Host.More("click Disconnect\nframes 2\nclick Armory\nframes 2\nscreen");
+		Assert.DoesNotContain("\"Ann : 2 / 0\"", Host.More("click Disconnect\nframes 2\npress tab\nframes 1\nscreen\nrelease tab"));
+		screen = Host.More("click Armory\nframes 2\nscreen");
 		Assert.False(Board().isEnd);
 		Assert.Equal(3, MasterServer.PollHostList()[0].connectedPlayers);
 		Assert.Contains("\"Lose : 1\"", screen);

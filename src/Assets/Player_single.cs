@@ -356,7 +356,7 @@ public class Player_single : MonoBehaviour
             toAngX -= Input.GetAxis("Mouse Y") * (spd / 7.5f) * (sensitivity / 50);
             smtDeltaPos.x = Mathf.Lerp(smtDeltaPos.x, Input.GetAxis("Mouse X") * 10 * (1 / dTime) * 0.005f, dTime * 15);
             smtDeltaPos.y = Mathf.Lerp(smtDeltaPos.y, Input.GetAxis("Mouse Y") * 10 * (1 / dTime) * 0.005f, dTime * 15);
-            if (Input.GetMouseButton(0))
+            if (Input.GetMouseButton(0) && enableBtns)
             {
                 fireGun = true;
             }
@@ -388,6 +388,7 @@ public class Player_single : MonoBehaviour
                 Screen.lockCursor = false;
                 Screen.showCursor = true;
                 showMenu = true;
+                enableBtns = false;
             }
             if (Input.GetKeyDown("r"))
             {
@@ -639,7 +640,7 @@ public class Player_single : MonoBehaviour
                 var _temp89 = armAxis1.localEulerAngles;
                 _temp89.x = _temp88;
                 armAxis1.localEulerAngles = _temp89;
-                var _temp90 = Mathf.LerpAngle(armAxis1.localEulerAngles.z, Mathf.Clamp(0.3f - recAng, -0.3f - recAng, smtDeltaPos.x * 0.8f * 0.1f * 1 - recAng), dTime * 6 * Mathf.Clamp(Mathf.Abs(recAng * 2), 1, 99) * 10);
+                var _temp90 = Mathf.LerpAngle(armAxis1.localEulerAngles.z, Mathf.Clamp(smtDeltaPos.y * 0.8f * 0.1f * 1 - recAng, -0.3f - recAng, 0.3f - recAng), dTime * 6 * Mathf.Clamp(Mathf.Abs(recAng * 2), 1, 99) * 10);
                 var _temp91 = armAxis1.localEulerAngles;
                 _temp91.z = _temp90;
                 armAxis1.localEulerAngles = _temp91;
@@ -1122,14 +1123,14 @@ public class Player_single : MonoBehaviour
 
     public virtual void ApplyDamage(float[] dmgInf)
     {
-        if (currentHealth < 0)
+        if (currentHealth <= 0)
         {
             return;
         }
         currentHealth -= dmgInf[0];
         hpRegen = 7.5f;
         audio.PlayOneShot(hitSfx, 0.9f);
-        if (currentHealth < 0)
+        if (currentHealth <= 0)
         {
             int _payerNum = (int)dmgInf[1];
             ScoreBoard.AddScore(_payerNum, 0, 0);

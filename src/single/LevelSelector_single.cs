@@ -228,7 +228,7 @@ public class LevelSelector_single : MonoBehaviour
 			GUI.skin.box.fontSize = (int)(w / 10);
 			if (GUI.Button(new Rect(by, by2, otherW * 0.2f, otherH), "-")) botA = Mathf.Clamp(botA - 1, 0, 32);
 			GUI.Box(new Rect(by + otherW * 0.2f, by2, otherW * 0.6f, otherH), botA.ToString());
-			if (GUI.Button(new Rect(by + otherW * 0.8f, by2, otherW * 0.2f, otherH), "+")) botA = Mathf.Clamp(botA + 1, 0, 64);
+			if (GUI.Button(new Rect(by + otherW * 0.8f, by2, otherW * 0.2f, otherH), "+")) botA = Mathf.Clamp(botA + 1, 0, 32);
 			if (GUI.Button(new Rect(by, by2 + otherH, otherW * 0.2f, otherH), "-")) botSkillA = Mathf.Clamp(botSkillA - 1, 1, 9);
 			GUI.Box(new Rect(by + otherW * 0.2f, by2 + otherH, otherW * 0.6f, otherH), botSkillA.ToString());
 			if (GUI.Button(new Rect(by + otherW * 0.8f, by2 + otherH, otherW * 0.2f, otherH), "+")) botSkillA = Mathf.Clamp(botSkillA + 1, 1, 9);

@@ -69,7 +69,7 @@ namespace UnityEngine
 
 	public class NetworkView : Behaviour
 	{
-		internal NetworkPlayer owner;
+		public NetworkPlayer owner;
 		internal int id;
 
 		public Component observed;
@@ -97,10 +97,27 @@ namespace UnityEngine
 				Debug.Log("Can't send RPC function since no connection was started");
 				return;
 			}
+			if (Unsupported(name, args)) return;
 			bool local = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.isServer);
 			if (mode != RPCMode.Server || !local)
-				Debug.Log("RPC " + name + " -> " + (mode == RPCMode.Server ? "Server" : "Others") + " (" + string.Join(", ", args.Select(Network.Show)) + ")");
+				Debug.Log("RPC " + name + " -> " + (mode == RPCMode.Server ? "Server" : "Others") + " (" + string.Join(", ", args) + ")");
 			if (local) Run(name, args);
+		}
+
+		// An RPC to one player: run here when it is this program's, else sent to that peer.
+		public void RPC(string name, NetworkPlayer target, params object[] args)
+		{
+			if (Unsupported(name, args)) return;
+			if (target.index == Network.player.index) Run(name, args);
+			else Debug.Log("RPC " + name + " -> Player " + target + " (" + string.Join(", ", args) + ")");
+		}
+
+		// RPC parameters are plain values (int, float, bool, string, IDs, vectors), never arrays.
+		private static bool Unsupported(string name, object[] args)
+		{
+			object array = args.FirstOrDefault(a => a is System.Array);
+			if (array != null) Debug.Log("Sending RPC '" + name + "' failed: parameter type " + array.GetType().Name + " is not supported");
+			return array != null;
 		}
 
 		internal void Run(string name, object[] args)
@@ -137,11 +154,6 @@ namespace UnityEngine
 			messages.Clear();
 			MasterServer.hosts.Clear();
 			MasterServer.fetched = new HostData[0];
-		}
-
-		internal static string Show(object arg)
-		{
-			return arg is System.Collections.IEnumerable list && !(arg is string) ? "[" + string.Join(", ", list.Cast<object>()) + "]" : arg + "";
 		}
 
 		private static void Later(Action message) { messages.Add(new KeyValuePair<int, Action>(Engine.frame, message)); }
@@ -255,13 +267,6 @@ namespace UnityEngine
 
 		private static object Parse(string arg, Type type)
 		{
-			if (type.IsArray)
-			{
-				string[] parts = arg.Length == 0 ? new string[0] : arg.Split(',');
-				System.Array list = System.Array.CreateInstance(type.GetElementType(), parts.Length);
-				for (int i = 0; i < parts.Length; i++) list.SetValue(Parse(parts[i].Trim(), type.GetElementType()), i);
-				return list;
-			}
 			if (type == typeof(NetworkViewID)) return new NetworkViewID(int.Parse(arg));
 			return Convert.ChangeType(arg, type, System.Globalization.CultureInfo.InvariantCulture);
 		}

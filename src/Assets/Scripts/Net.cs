@@ -512,7 +512,7 @@ public class Net : MonoBehaviour
 								dupe = true;
 							}
 						}
-						if (wepSlot[i] > wepSlot.Length)
+						if (wepSlot[i] > gunName.Length - 1)
 						{
 							wepSlot[i] = prev;
 						}

@@ -58,7 +58,7 @@ public class ScoreBoard : MonoBehaviour {
 
   public void Add (GameObject newPlayer) {
     if (!isHost) return;
-    if (isEnd) networkView.RPC ("GameEnd", RPCMode.Others,true);
+    if (isEnd) networkView.RPC ("GameEnd", newPlayer.networkView.owner, (winnerTeam=="Victory !")==myTeamIsA);
     playerObjs.Push (newPlayer);
     var gosA = GameObject.FindGameObjectsWithTag ("A");
     var gosB = GameObject.FindGameObjectsWithTag ("B");
@@ -113,12 +113,12 @@ public class ScoreBoard : MonoBehaviour {
       if (Equals(playerTeams[i], "A")) scoreA+=tgKill2;
       else scoreB+=tgKill2;
     }
-    if (scoreA>=killLimit) {
+    if (!isEnd && scoreA>=killLimit) {
       print ("A team win");
-      networkView.RPC ("GameEnd", RPCMode.Others,true);
-    } else if (scoreB>=killLimit) {
+      networkView.RPC ("GameEnd", RPCMode.All,true);
+    } else if (!isEnd && scoreB>=killLimit) {
       print ("B team win");
-      networkView.RPC ("GameEnd", RPCMode.Others,false);
+      networkView.RPC ("GameEnd", RPCMode.All,false);
     }
     StartCoroutine(SyncScoreBoard());
     networkView.RPC ("PopUpKillLog", RPCMode.Others, tgKilname, tgDeathname, killerIsTeamA);
@@ -126,9 +126,7 @@ public class ScoreBoard : MonoBehaviour {
 
   [RPC]
   IEnumerator GameEnd (bool winA) {
-    for (var i=0; i<playerObjs.length; i++) {
-      GameObject playerGo = (GameObject)playerObjs[i];
-      Player playerScr = (Player)playerGo.GetComponent ("Player");
+    foreach (Player playerScr in FindObjectsOfType (typeof (Player))) {
       playerScr.enableBtns = false;
       playerScr.showMenu = false;
     }
@@ -174,6 +172,8 @@ public class ScoreBoard : MonoBehaviour {
     playerObjs.Clear ();
     kills.Clear ();
     deaths.Clear ();
+    isEnd = false;
+    winnerTeam = scrStrA = scrStrB = string.Empty;
   }
 
   public void OnGUI () {

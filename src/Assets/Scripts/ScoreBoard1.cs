@@ -23,12 +23,13 @@ public class ScoreBoard1 : MonoBehaviour {
   public void SyncScoreBoard () {
     var newPlayerIDs = new string[playerIDs.length];
     for (var i=0; i<playerIDs.length; i++) newPlayerIDs [i] = (string)playerIDs [i];
-    var newKills = new int[kills.length];
-    for (var i=0; i<newKills.Length; i++) newKills [i] = (int)kills [i];
-    var newDeaths = new int[deaths.length];
-    for (var i=0; i<newDeaths.Length; i++) newDeaths [i] = (int)deaths [i];
+    var newKills = new string[kills.length];
+    for (var i=0; i<newKills.Length; i++) newKills [i] = kills [i].ToString ();
+    var newDeaths = new string[deaths.length];
+    for (var i=0; i<newDeaths.Length; i++) newDeaths [i] = deaths [i].ToString ();
     MonoBehaviour.print (newPlayerIDs.Length);
-    networkView.RPC ("SendScoreBoard", RPCMode.Others, newPlayerIDs, newKills, newDeaths);
+    // an RPC takes no arrays: each list goes comma-separated
+    networkView.RPC ("SendScoreBoard", RPCMode.Others, string.Join (",", newPlayerIDs), string.Join (",", newKills), string.Join (",", newDeaths));
   }
 
   public void Add (GameObject newPlayer) {
@@ -64,22 +65,25 @@ public class ScoreBoard1 : MonoBehaviour {
   }
 
   [RPC]
-  void SendScoreBoard (string[] newPlayerIDs, int[] newKills, int[] newDeaths) {
+  void SendScoreBoard (string playerIDList, string killList, string deathList) {
+    var newPlayerIDs = playerIDList.Split (',');
+    var newKills = killList.Split (',');
+    var newDeaths = deathList.Split (',');
     MonoBehaviour.print ("RPC!!");
     MonoBehaviour.print (newPlayerIDs.Length);
     MonoBehaviour.print (newPlayerIDs[0]);
     str = "RPC!!";
     timer = 4;
-    MonoBehaviour.print (playerIDs[0]);
+    if (playerIDs.length>0) MonoBehaviour.print (playerIDs[0]);
     playerIDs.Clear ();
     for (var i=0; i<newPlayerIDs.Length; i++) {
       playerIDs.Push(newPlayerIDs[i]);
       print ("q");
     }
     kills.Clear ();
-    for (var i=0; i<newKills.Length; i++) kills.Push(newKills[i]);
+    for (var i=0; i<newKills.Length; i++) kills.Push(int.Parse (newKills[i]));
     deaths.Clear ();
-    for (var i=0; i<newDeaths.Length; i++) deaths.Push(newDeaths[i]);
+    for (var i=0; i<newDeaths.Length; i++) deaths.Push(int.Parse (newDeaths[i]));
   }
 
   void Update () {

@@ -423,7 +423,7 @@ public class Player : MonoBehaviour
 				toAngX -= Input.GetAxis("Mouse Y") * (spd / 7.5f) * (sensitivity / 50);
 				smtDeltaPos.x = Mathf.Lerp(smtDeltaPos.x, Input.GetAxis("Mouse X") * 10 * (1 / dTime) * 0.005f, dTime * 15);
 				smtDeltaPos.y = Mathf.Lerp(smtDeltaPos.y, Input.GetAxis("Mouse Y") * 10 * (1 / dTime) * 0.005f, dTime * 15);
-				if (Input.GetMouseButton(0))
+				if (Input.GetMouseButton(0) && enableBtns)
 				{
 					fireGun = true;
 				}
@@ -1191,9 +1191,9 @@ public class Player : MonoBehaviour
 				float angle = tf.eulerAngles.y;
 				stream.Serialize(ref angle);
 			}
-			float moveY = jSPos.y;
+			float moveY = jSPos.y + Input.GetAxis("Vertical");
 			stream.Serialize(ref moveY);
-			float moveX = jSPos.x;
+			float moveX = jSPos.x + Input.GetAxis("Horizontal");
 			stream.Serialize(ref moveX);
 			float camAngle = camTf.eulerAngles.x;
 			stream.Serialize(ref camAngle);
@@ -1206,7 +1206,7 @@ public class Player : MonoBehaviour
 			return;
 		}
 		currentHealth = (int)(currentHealth - float.Parse(info[0]));
-		if (currentHealth < 0)
+		if (currentHealth <= 0)
 		{
 			print(networkView.viewID + " Killed by " + info[1].ToString());
 			ScoreBoard.AddScore(networkView.viewID.ToString(), info[1]);
