@@ -104,12 +104,10 @@ namespace UnityEngine
 			if (local) Run(name, args);
 		}
 
-		// An RPC to one player: run here when it is this program's, else sent to that peer.
+		// An RPC to one peer (the host tells a newcomer how the game ended).
 		public void RPC(string name, NetworkPlayer target, params object[] args)
 		{
-			if (Unsupported(name, args)) return;
-			if (target.index == Network.player.index) Run(name, args);
-			else Debug.Log("RPC " + name + " -> Player " + target + " (" + string.Join(", ", args) + ")");
+			if (!Unsupported(name, args)) Debug.Log("RPC " + name + " -> Player " + target + " (" + string.Join(", ", args) + ")");
 		}
 
 		// RPC parameters are plain values (int, float, bool, string, IDs, vectors), never arrays.
