@@ -197,15 +197,15 @@ public class Player_single : MonoBehaviour
         fBtn.pixelInset = new Rect(w - w * 0.25f, h * 0.3f, w * 0.1f, w * 0.1f);
         if (PlayerPrefs.GetInt("FireBtnX") != 0)
         {
-            var _temp46 = fBtn.pixelInset;
-            _temp46.x = PlayerPrefs.GetInt("FireBtnX");
-            fBtn.pixelInset = _temp46;
+            Rect inset = fBtn.pixelInset;
+            inset.x = PlayerPrefs.GetInt("FireBtnX");
+            fBtn.pixelInset = inset;
         }
         if (PlayerPrefs.GetInt("FireBtnY") != 0)
         {
-            var _temp47 = fBtn.pixelInset;
-            _temp47.y = PlayerPrefs.GetInt("FireBtnY");
-            fBtn.pixelInset = _temp47;
+            Rect inset = fBtn.pixelInset;
+            inset.y = PlayerPrefs.GetInt("FireBtnY");
+            fBtn.pixelInset = inset;
         }
         GameObject obj4 = (GameObject)Instantiate(adsBtn);
         Object.DontDestroyOnLoad(obj4);
@@ -214,15 +214,15 @@ public class Player_single : MonoBehaviour
         adsBtnTex.pixelInset = new Rect(w - w * 0.08f - w * 0.01f, w * 0.05f, w * 0.08f, w * 0.08f);
         if (PlayerPrefs.GetInt("AdsBtnX") != 0)
         {
-            var _temp48 = adsBtnTex.pixelInset;
-            _temp48.x = PlayerPrefs.GetInt("AdsBtnX");
-            adsBtnTex.pixelInset = _temp48;
+            Rect inset = adsBtnTex.pixelInset;
+            inset.x = PlayerPrefs.GetInt("AdsBtnX");
+            adsBtnTex.pixelInset = inset;
         }
         if (PlayerPrefs.GetInt("AdsBtnY") != 0)
         {
-            var _temp49 = adsBtnTex.pixelInset;
-            _temp49.y = PlayerPrefs.GetInt("AdsBtnY");
-            adsBtnTex.pixelInset = _temp49;
+            Rect inset = adsBtnTex.pixelInset;
+            inset.y = PlayerPrefs.GetInt("AdsBtnY");
+            adsBtnTex.pixelInset = inset;
         }
         float _num = w * 0.06f;
         float _pad = w * 0.0075f;
@@ -235,10 +235,9 @@ public class Player_single : MonoBehaviour
         obj6.layer = 9;
         obj6.transform.parent = obj.transform;
         Object.DontDestroyOnLoad(obj6);
-        var _temp50 = obj6.transform.position.z + 1;
-        var _temp51 = obj6.transform.position;
-        _temp51.z = _temp50;
-        obj6.transform.position = _temp51;
+        Vector3 healthPos = obj6.transform.position;
+        healthPos.z += 1;
+        obj6.transform.position = healthPos;
         healthTxt = (GUIText)obj6.AddComponent(typeof(GUIText));
         healthTxt.pixelOffset = new Vector2(_pad + _num * 0.7f, h - _pad * 1.25f);
         healthTxt.fontSize = (int)(_num * 0.9f);
@@ -254,10 +253,9 @@ public class Player_single : MonoBehaviour
         GameObject obj8 = new GameObject();
         obj8.layer = 9;
         Object.DontDestroyOnLoad(obj8);
-        var _temp52 = obj8.transform.position.z + 1;
-        var _temp53 = obj8.transform.position;
-        _temp53.z = _temp52;
-        obj8.transform.position = _temp53;
+        Vector3 ammoPos = obj8.transform.position;
+        ammoPos.z += 1;
+        obj8.transform.position = ammoPos;
         obj8.transform.parent = obj.transform;
         ammoTxt = (GUIText)obj8.AddComponent(typeof(GUIText));
         ammoTxt.anchor = TextAnchor.UpperRight;
@@ -271,15 +269,15 @@ public class Player_single : MonoBehaviour
         pauseBtnTex.pixelInset = new Rect(_pad, h - _num - _pad * 2 - _num * 0.8f, _num * 0.8f, _num * 0.8f);
         if (PlayerPrefs.GetInt("PauseBtnX") != 0)
         {
-            var _temp54 = pauseBtnTex.pixelInset;
-            _temp54.x = PlayerPrefs.GetInt("PauseBtnX");
-            pauseBtnTex.pixelInset = _temp54;
+            Rect inset = pauseBtnTex.pixelInset;
+            inset.x = PlayerPrefs.GetInt("PauseBtnX");
+            pauseBtnTex.pixelInset = inset;
         }
         if (PlayerPrefs.GetInt("PauseBtnY") != 0)
         {
-            var _temp55 = pauseBtnTex.pixelInset;
-            _temp55.y = PlayerPrefs.GetInt("PauseBtnY");
-            pauseBtnTex.pixelInset = _temp55;
+            Rect inset = pauseBtnTex.pixelInset;
+            inset.y = PlayerPrefs.GetInt("PauseBtnY");
+            pauseBtnTex.pixelInset = inset;
         }
         GameObject obj10 = (GameObject)Instantiate(sbBtn);
         Object.DontDestroyOnLoad(obj10);
@@ -288,31 +286,29 @@ public class Player_single : MonoBehaviour
         sbBtnTex.pixelInset = new Rect(_pad, h - _num - _pad * 3 - _num * 0.8f * 2, _num * 0.8f, _num * 0.8f);
         if (PlayerPrefs.GetInt("SbBtnX") != 0)
         {
-            var _temp56 = sbBtnTex.pixelInset;
-            _temp56.x = PlayerPrefs.GetInt("SbBtnX");
-            sbBtnTex.pixelInset = _temp56;
+            Rect inset = sbBtnTex.pixelInset;
+            inset.x = PlayerPrefs.GetInt("SbBtnX");
+            sbBtnTex.pixelInset = inset;
         }
         if (PlayerPrefs.GetInt("SbBtnY") != 0)
         {
-            var _temp57 = sbBtnTex.pixelInset;
-            _temp57.y = PlayerPrefs.GetInt("SbBtnY");
-            sbBtnTex.pixelInset = _temp57;
+            Rect inset = sbBtnTex.pixelInset;
+            inset.y = PlayerPrefs.GetInt("SbBtnY");
+            sbBtnTex.pixelInset = inset;
         }
         GameObject obj11 = (GameObject)Instantiate(joy);
         Object.DontDestroyOnLoad(obj11);
-        var _temp58 = obj11.transform.position.z + 1;
-        var _temp59 = obj11.transform.position;
-        _temp59.z = _temp58;
-        obj11.transform.position = _temp59;
+        Vector3 joyPos = obj11.transform.position;
+        joyPos.z += 1;
+        obj11.transform.position = joyPos;
         obj11.transform.parent = obj.transform;
         joyGUI = obj11.guiTexture;
         joyGUI.pixelInset = new Rect(w * 0.1f, w * 0.1f, w * 0.125f, w * 0.125f);
         stick = (Joystick)obj11.GetComponent(typeof(Joystick));
         scrVig.pixelInset = new Rect(0, 0, w, h);
-        var _temp60 = 0;
-        var _temp61 = scrVig.color;
-        _temp61.a = _temp60;
-        scrVig.color = _temp61;
+        Color vigColor = scrVig.color;
+        vigColor.a = 0;
+        scrVig.color = vigColor;
         dmg = dmgs[0];
         enemTag = "B";
         firePos = GameObject.Find("FirePosA").transform;
@@ -532,14 +528,12 @@ public class Player_single : MonoBehaviour
             toAngY += _aV;
         }
         toAngX = Mathf.Clamp(toAngX, -80, 80);
-        var _temp62 = toAngX;
-        var _temp63 = camTf.localEulerAngles;
-        _temp63.x = _temp62;
-        camTf.localEulerAngles = _temp63;
-        var _temp64 = toAngY;
-        var _temp65 = tf.eulerAngles;
-        _temp65.y = _temp64;
-        tf.eulerAngles = _temp65;
+        Vector3 camAngles = camTf.localEulerAngles;
+        camAngles.x = toAngX;
+        camTf.localEulerAngles = camAngles;
+        Vector3 bodyAngles = tf.eulerAngles;
+        bodyAngles.y = toAngY;
+        tf.eulerAngles = bodyAngles;
         moveDirection = new Vector3((Input.GetAxis("Horizontal") + jSPos.x), 0.0f, (Input.GetAxis("Vertical") + jSPos.y));
         moveDirection = tf.TransformDirection(moveDirection);
         moveDirection *= spd;
@@ -555,23 +549,18 @@ public class Player_single : MonoBehaviour
                 nextFire = Time.time + 1 / (fireRate[@using] / 60);
                 isFire = true;
                 Fire();
-                {
-                    var _temp66 = Mathf.Clamp(fireTimer, 0.15f, 0.75f) * acu[@using].x * Random.Range(0.0f, 1.0f) * Mathf.Sign(Random.Range(-1, 1));
-                    var _temp67 = camAxis0.localEulerAngles;
-                    _temp67.y = _temp66;
-                    camAxis0.localEulerAngles = _temp67;
-                }
-                {
-                    var _temp68 = camAxis0.localEulerAngles.x - Mathf.Clamp(fireTimer, 0.15f, 0.75f) * acu[@using].y * Random.Range(0.75f, 1.0f);
-                    var _temp69 = camAxis0.localEulerAngles;
-                    _temp69.x = _temp68;
-                    camAxis0.localEulerAngles = _temp69;
-                }
+                float kickY = Mathf.Clamp(fireTimer, 0.15f, 0.75f) * acu[@using].x * Random.Range(0.0f, 1.0f) * Mathf.Sign(Random.Range(-1, 1));
+                Vector3 kickAngles = camAxis0.localEulerAngles;
+                kickAngles.y = kickY;
+                camAxis0.localEulerAngles = kickAngles;
+                float kickX = camAxis0.localEulerAngles.x - Mathf.Clamp(fireTimer, 0.15f, 0.75f) * acu[@using].y * Random.Range(0.75f, 1.0f);
+                kickAngles = camAxis0.localEulerAngles;
+                kickAngles.x = kickX;
+                camAxis0.localEulerAngles = kickAngles;
                 recAng = rec[@using];
-                var _temp70 = boltPos[@using];
-                var _temp71 = bolt[@using].localPosition;
-                _temp71.y = _temp70;
-                bolt[@using].localPosition = _temp71;
+                Vector3 boltPosition = bolt[@using].localPosition;
+                boltPosition.y = boltPos[@using];
+                bolt[@using].localPosition = boltPosition;
                 mag[@using] = mag[@using] - 1;
                 ammoTxt.text = mag[@using] + " / " + amo[@using];
             }
@@ -584,82 +573,77 @@ public class Player_single : MonoBehaviour
         {
             isFire = false;
         }
-        {
-            var _temp72 = Mathf.LerpAngle(camAxis0.localEulerAngles.y, 0, dTime * 4);
-            var _temp73 = camAxis0.localEulerAngles;
-            _temp73.y = _temp72;
-            camAxis0.localEulerAngles = _temp73;
-        }
-        {
-            var _temp74 = Mathf.LerpAngle(camAxis0.localEulerAngles.x, 0, dTime * 6);
-            var _temp75 = camAxis0.localEulerAngles;
-            _temp75.x = _temp74;
-            camAxis0.localEulerAngles = _temp75;
-        }
+        float recoverY = Mathf.LerpAngle(camAxis0.localEulerAngles.y, 0, dTime * 4);
+        Vector3 recoverAngles = camAxis0.localEulerAngles;
+        recoverAngles.y = recoverY;
+        camAxis0.localEulerAngles = recoverAngles;
+        float recoverX = Mathf.LerpAngle(camAxis0.localEulerAngles.x, 0, dTime * 6);
+        recoverAngles = camAxis0.localEulerAngles;
+        recoverAngles.x = recoverX;
+        camAxis0.localEulerAngles = recoverAngles;
         if (!isHG[@using])
         {
             if (isAiming == false)
             {
-                var _temp76 = Mathf.LerpAngle(armAxis1.localEulerAngles.z, Mathf.Clamp(smtDeltaPos.x * 0.8f + sideBob * 0.5f, -3, 3), dTime * 6);
-                var _temp77 = armAxis1.localEulerAngles;
-                _temp77.z = _temp76;
-                armAxis1.localEulerAngles = _temp77;
-                var _temp78 = Mathf.LerpAngle(armAxis1.localEulerAngles.x, Mathf.Clamp(-smtDeltaPos.y * 0.8f * 1 + recAng, -3 + recAng, 3 + recAng), dTime * 6 * Mathf.Clamp(Mathf.Abs(recAng * 2), 1, 99));
-                var _temp79 = armAxis1.localEulerAngles;
-                _temp79.x = _temp78;
-                armAxis1.localEulerAngles = _temp79;
+                float swayZ = Mathf.LerpAngle(armAxis1.localEulerAngles.z, Mathf.Clamp(smtDeltaPos.x * 0.8f + sideBob * 0.5f, -3, 3), dTime * 6);
+                Vector3 swayAngles = armAxis1.localEulerAngles;
+                swayAngles.z = swayZ;
+                armAxis1.localEulerAngles = swayAngles;
+                float swayX = Mathf.LerpAngle(armAxis1.localEulerAngles.x, Mathf.Clamp(-smtDeltaPos.y * 0.8f * 1 + recAng, -3 + recAng, 3 + recAng), dTime * 6 * Mathf.Clamp(Mathf.Abs(recAng * 2), 1, 99));
+                swayAngles = armAxis1.localEulerAngles;
+                swayAngles.x = swayX;
+                armAxis1.localEulerAngles = swayAngles;
             }
             else
             {
-                var _temp80 = Mathf.LerpAngle(armAxis1.localEulerAngles.z, Mathf.Clamp(smtDeltaPos.x * 0.8f * 0.1f, -0.3f, 0.3f), dTime * 6 * 10);
-                var _temp81 = armAxis1.localEulerAngles;
-                _temp81.z = _temp80;
-                armAxis1.localEulerAngles = _temp81;
-                var _temp82 = Mathf.LerpAngle(armAxis1.localEulerAngles.x, Mathf.Clamp(-smtDeltaPos.y * 0.8f * 0.1f * 1 + recAng, -0.3f + recAng, 0.3f + recAng), dTime * 6 * Mathf.Clamp(Mathf.Abs(recAng * 2), 1, 99) * 10);
-                var _temp83 = armAxis1.localEulerAngles;
-                _temp83.x = _temp82;
-                armAxis1.localEulerAngles = _temp83;
+                float swayZ = Mathf.LerpAngle(armAxis1.localEulerAngles.z, Mathf.Clamp(smtDeltaPos.x * 0.8f * 0.1f, -0.3f, 0.3f), dTime * 6 * 10);
+                Vector3 swayAngles = armAxis1.localEulerAngles;
+                swayAngles.z = swayZ;
+                armAxis1.localEulerAngles = swayAngles;
+                float swayX = Mathf.LerpAngle(armAxis1.localEulerAngles.x, Mathf.Clamp(-smtDeltaPos.y * 0.8f * 0.1f * 1 + recAng, -0.3f + recAng, 0.3f + recAng), dTime * 6 * Mathf.Clamp(Mathf.Abs(recAng * 2), 1, 99) * 10);
+                swayAngles = armAxis1.localEulerAngles;
+                swayAngles.x = swayX;
+                armAxis1.localEulerAngles = swayAngles;
             }
         }
         else
         {
             if (isAiming == false)
             {
-                var _temp84 = Mathf.LerpAngle(armAxis1.localEulerAngles.x, Mathf.Clamp(smtDeltaPos.x * 0.8f + sideBob * 0.5f, -3, 3), dTime * 6);
-                var _temp85 = armAxis1.localEulerAngles;
-                _temp85.x = _temp84;
-                armAxis1.localEulerAngles = _temp85;
-                var _temp86 = Mathf.LerpAngle(armAxis1.localEulerAngles.z, Mathf.Clamp(smtDeltaPos.y * 0.8f * 1 - recAng, -3 - recAng, 3 - recAng), dTime * 6 * Mathf.Clamp(Mathf.Abs(recAng * 2), 1, 99));
-                var _temp87 = armAxis1.localEulerAngles;
-                _temp87.z = _temp86;
-                armAxis1.localEulerAngles = _temp87;
+                float swayX = Mathf.LerpAngle(armAxis1.localEulerAngles.x, Mathf.Clamp(smtDeltaPos.x * 0.8f + sideBob * 0.5f, -3, 3), dTime * 6);
+                Vector3 swayAngles = armAxis1.localEulerAngles;
+                swayAngles.x = swayX;
+                armAxis1.localEulerAngles = swayAngles;
+                float swayZ = Mathf.LerpAngle(armAxis1.localEulerAngles.z, Mathf.Clamp(smtDeltaPos.y * 0.8f * 1 - recAng, -3 - recAng, 3 - recAng), dTime * 6 * Mathf.Clamp(Mathf.Abs(recAng * 2), 1, 99));
+                swayAngles = armAxis1.localEulerAngles;
+                swayAngles.z = swayZ;
+                armAxis1.localEulerAngles = swayAngles;
             }
             else
             {
-                var _temp88 = Mathf.LerpAngle(armAxis1.localEulerAngles.x, Mathf.Clamp(smtDeltaPos.x * 0.8f * 0.1f, -0.3f, 0.3f), dTime * 6 * 10);
-                var _temp89 = armAxis1.localEulerAngles;
-                _temp89.x = _temp88;
-                armAxis1.localEulerAngles = _temp89;
-                var _temp90 = Mathf.LerpAngle(armAxis1.localEulerAngles.z, Mathf.Clamp(smtDeltaPos.y * 0.8f * 0.1f * 1 - recAng, -0.3f - recAng, 0.3f - recAng), dTime * 6 * Mathf.Clamp(Mathf.Abs(recAng * 2), 1, 99) * 10);
-                var _temp91 = armAxis1.localEulerAngles;
-                _temp91.z = _temp90;
-                armAxis1.localEulerAngles = _temp91;
+                float swayX = Mathf.LerpAngle(armAxis1.localEulerAngles.x, Mathf.Clamp(smtDeltaPos.x * 0.8f * 0.1f, -0.3f, 0.3f), dTime * 6 * 10);
+                Vector3 swayAngles = armAxis1.localEulerAngles;
+                swayAngles.x = swayX;
+                armAxis1.localEulerAngles = swayAngles;
+                float swayZ = Mathf.LerpAngle(armAxis1.localEulerAngles.z, Mathf.Clamp(smtDeltaPos.y * 0.8f * 0.1f * 1 - recAng, -0.3f - recAng, 0.3f - recAng), dTime * 6 * Mathf.Clamp(Mathf.Abs(recAng * 2), 1, 99) * 10);
+                swayAngles = armAxis1.localEulerAngles;
+                swayAngles.z = swayZ;
+                armAxis1.localEulerAngles = swayAngles;
             }
         }
         recAng = Mathf.Lerp(recAng, 0, dTime * 10);
         if (mag[@using] != 0)
         {
-            var _temp92 = Mathf.MoveTowards(bolt[@using].localPosition.y, 0, dTime * fireRate[@using] * 0.01f * boltPos[@using]);
-            var _temp93 = bolt[@using].localPosition;
-            _temp93.y = _temp92;
-            bolt[@using].localPosition = _temp93;
+            float boltY = Mathf.MoveTowards(bolt[@using].localPosition.y, 0, dTime * fireRate[@using] * 0.01f * boltPos[@using]);
+            Vector3 boltPosition = bolt[@using].localPosition;
+            boltPosition.y = boltY;
+            bolt[@using].localPosition = boltPosition;
         }
         else
         {
-            var _temp94 = boltPos[@using];
-            var _temp95 = bolt[@using].localPosition;
-            _temp95.y = _temp94;
-            bolt[@using].localPosition = _temp95;
+            Vector3 boltPosition = bolt[@using].localPosition;
+            boltPosition.y = boltPos[@using];
+            bolt[@using].localPosition = boltPosition;
         }
         float _sinWave = 0.0f;
         float _sinWave2 = 0.0f;
@@ -699,17 +683,15 @@ public class Player_single : MonoBehaviour
             float _strongVal = (_sinWave * bobbingAmount);
             _strongVal = (_inputModule * _strongVal);
             float _translatedStrongVal = midpoint + _strongVal;
-            var _temp96 = _translatedStrongVal;
-            var _temp97 = armAxis1.localPosition;
-            _temp97.y = _temp96;
-            armAxis1.localPosition = _temp97;
+            Vector3 armPosition = armAxis1.localPosition;
+            armPosition.y = _translatedStrongVal;
+            armAxis1.localPosition = armPosition;
         }
         else
         {
-            var _temp98 = midpoint;
-            var _temp99 = armAxis1.localPosition;
-            _temp99.y = _temp98;
-            armAxis1.localPosition = _temp99;
+            Vector3 armPosition = armAxis1.localPosition;
+            armPosition.y = midpoint;
+            armAxis1.localPosition = armPosition;
         }
         if (_sinWave2 != 0)
         {
@@ -721,22 +703,20 @@ public class Player_single : MonoBehaviour
         }
         if (isAiming == true)
         {
-            var _temp100 = armAxis1.localEulerAngles.x;
-            var _temp101 = gunCam.transform.localEulerAngles;
-            _temp101.x = _temp100;
-            gunCam.transform.localEulerAngles = _temp101;
+            Vector3 gunCamAngles = gunCam.transform.localEulerAngles;
+            gunCamAngles.x = armAxis1.localEulerAngles.x;
+            gunCam.transform.localEulerAngles = gunCamAngles;
         }
         else
         {
-            var _temp102 = 0;
-            var _temp103 = gunCam.transform.localEulerAngles;
-            _temp103.x = _temp102;
-            gunCam.transform.localEulerAngles = _temp103;
+            Vector3 gunCamAngles = gunCam.transform.localEulerAngles;
+            gunCamAngles.x = 0;
+            gunCam.transform.localEulerAngles = gunCamAngles;
         }
         float _vigA = Mathf.Lerp(scrVig.color.a, 0.2f, dTime * 0.75f);
-        var _temp104 = scrVig.color;
-        _temp104.a = _vigA;
-        scrVig.color = _temp104;
+        Color vigColor = scrVig.color;
+        vigColor.a = _vigA;
+        scrVig.color = vigColor;
     }
 
     public virtual IEnumerator Ads()
@@ -760,12 +740,9 @@ public class Player_single : MonoBehaviour
             {
                 adsFov = 15;
                 gunFov = 0.3f;
-                {
-                    var _temp105 = 0.5f;
-                    var _temp106 = rtcl.guiTexture.color;
-                    _temp106.a = _temp105;
-                    rtcl.guiTexture.color = _temp106;
-                }
+                Color rtclColor = rtcl.guiTexture.color;
+                rtclColor.a = 0.5f;
+                rtcl.guiTexture.color = rtclColor;
                 spd *= 0.5f;
             }
             while (doneAim == false)            
@@ -790,12 +767,9 @@ public class Player_single : MonoBehaviour
         {
             if (@using == 6 || @using == 10)
             {
-                {
-                    var _temp107 = 0;
-                    var _temp108 = rtcl.guiTexture.color;
-                    _temp108.a = _temp107;
-                    rtcl.guiTexture.color = _temp108;
-                }
+                Color rtclColor = rtcl.guiTexture.color;
+                rtclColor.a = 0;
+                rtcl.guiTexture.color = rtclColor;
                 spd *= 2;
             }
             isAiming = false;
@@ -1139,12 +1113,9 @@ public class Player_single : MonoBehaviour
         }
         string _currentHealth = Mathf.RoundToInt(currentHealth).ToString();
         healthTxt.text = "+ " + _currentHealth;
-        {
-            var _temp231 = 0.5f;
-            var _temp232 = scrVig.color;
-            _temp232.a = _temp231;
-            scrVig.color = _temp232;
-        }
+        Color vigColor = scrVig.color;
+        vigColor.a = 0.5f;
+        scrVig.color = vigColor;
     }
 
     public virtual void OnGUI()
