@@ -145,10 +145,10 @@ public class Player_single : MonoBehaviour
         tf = transform;
         w = Screen.width;
         h = Screen.height;
-        GameObject obj = new GameObject("removableObj");
-        obj.tag = "RemovableObj";
-        Object.DontDestroyOnLoad(obj);
-        tf.parent = obj.transform;
+        GameObject removableObj = new GameObject("removableObj");
+        removableObj.tag = "RemovableObj";
+        Object.DontDestroyOnLoad(removableObj);
+        tf.parent = removableObj.transform;
         if (PlayerPrefs.HasKey("aimSensi"))
         {
             sensitivity = PlayerPrefs.GetFloat("aimSensi");
@@ -181,19 +181,19 @@ public class Player_single : MonoBehaviour
         {
             guns[i].transform.parent = armAxis2;
         }
-        rtcl.transform.parent = obj.transform;
+        rtcl.transform.parent = removableObj.transform;
         rtcl.transform.position = Vector3.zero;
         rtcl.guiTexture.pixelInset = new Rect(w / 2 - w / 20 / 2, h / 2 - w / 20 / 2, w / 20, w / 20);
         Object.DontDestroyOnLoad(rtcl);
         ctrl = (CharacterController)GetComponent(typeof(CharacterController));
-        GameObject obj2 = (GameObject)Instantiate(joyBase);
-        obj2.transform.parent = obj.transform;
-        joyBaseGUI = obj2.guiTexture;
+        GameObject joyBaseObj = (GameObject)Instantiate(joyBase);
+        joyBaseObj.transform.parent = removableObj.transform;
+        joyBaseGUI = joyBaseObj.guiTexture;
         joyBaseGUI.pixelInset = new Rect(w * 0.1f, w * 0.1f, w * 0.125f, w * 0.125f);
-        GameObject obj3 = (GameObject)Instantiate(fireBtn);
-        Object.DontDestroyOnLoad(obj3);
-        obj3.transform.parent = obj.transform;
-        fBtn = obj3.guiTexture;
+        GameObject fireBtnObj = (GameObject)Instantiate(fireBtn);
+        Object.DontDestroyOnLoad(fireBtnObj);
+        fireBtnObj.transform.parent = removableObj.transform;
+        fBtn = fireBtnObj.guiTexture;
         fBtn.pixelInset = new Rect(w - w * 0.25f, h * 0.3f, w * 0.1f, w * 0.1f);
         if (PlayerPrefs.GetInt("FireBtnX") != 0)
         {
@@ -207,10 +207,10 @@ public class Player_single : MonoBehaviour
             inset.y = PlayerPrefs.GetInt("FireBtnY");
             fBtn.pixelInset = inset;
         }
-        GameObject obj4 = (GameObject)Instantiate(adsBtn);
-        Object.DontDestroyOnLoad(obj4);
-        obj4.transform.parent = obj.transform;
-        adsBtnTex = obj4.guiTexture;
+        GameObject adsBtnObj = (GameObject)Instantiate(adsBtn);
+        Object.DontDestroyOnLoad(adsBtnObj);
+        adsBtnObj.transform.parent = removableObj.transform;
+        adsBtnTex = adsBtnObj.guiTexture;
         adsBtnTex.pixelInset = new Rect(w - w * 0.08f - w * 0.01f, w * 0.05f, w * 0.08f, w * 0.08f);
         if (PlayerPrefs.GetInt("AdsBtnX") != 0)
         {
@@ -224,49 +224,49 @@ public class Player_single : MonoBehaviour
             inset.y = PlayerPrefs.GetInt("AdsBtnY");
             adsBtnTex.pixelInset = inset;
         }
-        float _num = w * 0.06f;
-        float _pad = w * 0.0075f;
-        GameObject obj5 = (GameObject)Instantiate(hpBg);
-        Object.DontDestroyOnLoad(obj5);
-        obj5.transform.parent = obj.transform;
-        GUITexture cbar = obj5.guiTexture;
-        cbar.pixelInset = new Rect(_pad, h - _num - _pad, _num * 4, _num);
-        GameObject obj6 = new GameObject();
-        obj6.layer = 9;
-        obj6.transform.parent = obj.transform;
-        Object.DontDestroyOnLoad(obj6);
-        Vector3 healthPos = obj6.transform.position;
+        float size = w * 0.06f;
+        float margin = w * 0.0075f;
+        GameObject hpBgObj = (GameObject)Instantiate(hpBg);
+        Object.DontDestroyOnLoad(hpBgObj);
+        hpBgObj.transform.parent = removableObj.transform;
+        GUITexture hpBgTex = hpBgObj.guiTexture;
+        hpBgTex.pixelInset = new Rect(margin, h - size - margin, size * 4, size);
+        GameObject healthObj = new GameObject();
+        healthObj.layer = 9;
+        healthObj.transform.parent = removableObj.transform;
+        Object.DontDestroyOnLoad(healthObj);
+        Vector3 healthPos = healthObj.transform.position;
         healthPos.z += 1;
-        obj6.transform.position = healthPos;
-        healthTxt = (GUIText)obj6.AddComponent(typeof(GUIText));
-        healthTxt.pixelOffset = new Vector2(_pad + _num * 0.7f, h - _pad * 1.25f);
-        healthTxt.fontSize = (int)(_num * 0.9f);
+        healthObj.transform.position = healthPos;
+        healthTxt = (GUIText)healthObj.AddComponent(typeof(GUIText));
+        healthTxt.pixelOffset = new Vector2(margin + size * 0.7f, h - margin * 1.25f);
+        healthTxt.fontSize = (int)(size * 0.9f);
         healthTxt.text = "+ " + currentHealth;
-        GameObject obj7 = (GameObject)Instantiate(ammoBg);
-        Object.DontDestroyOnLoad(obj7);
-        obj7.transform.parent = obj.transform;
-        ammoBtn = obj7.guiTexture;
-        ammoBtn.pixelInset = new Rect(w - _num * 4 - _pad, h - _num - _pad, _num * 4, _num);
-        cPrev = new Rect(w - _num * 4 - _pad, h - _num - _pad, _num * 4 * 0.25f, _num);
-        cNext = new Rect(w - _num * 4 - _pad + _num * 4 * 0.75f, h - _num - _pad, _num * 4 * 0.25f, _num);
-        reload = new Rect(w - _num * 4 - _pad + _num * 4 * 0.25f, h - _num - _pad, _num * 4 * 0.75f, _num);
-        GameObject obj8 = new GameObject();
-        obj8.layer = 9;
-        Object.DontDestroyOnLoad(obj8);
-        Vector3 ammoPos = obj8.transform.position;
+        GameObject ammoBgObj = (GameObject)Instantiate(ammoBg);
+        Object.DontDestroyOnLoad(ammoBgObj);
+        ammoBgObj.transform.parent = removableObj.transform;
+        ammoBtn = ammoBgObj.guiTexture;
+        ammoBtn.pixelInset = new Rect(w - size * 4 - margin, h - size - margin, size * 4, size);
+        cPrev = new Rect(w - size * 4 - margin, h - size - margin, size * 4 * 0.25f, size);
+        cNext = new Rect(w - size * 4 - margin + size * 4 * 0.75f, h - size - margin, size * 4 * 0.25f, size);
+        reload = new Rect(w - size * 4 - margin + size * 4 * 0.25f, h - size - margin, size * 4 * 0.75f, size);
+        GameObject ammoObj = new GameObject();
+        ammoObj.layer = 9;
+        Object.DontDestroyOnLoad(ammoObj);
+        Vector3 ammoPos = ammoObj.transform.position;
         ammoPos.z += 1;
-        obj8.transform.position = ammoPos;
-        obj8.transform.parent = obj.transform;
-        ammoTxt = (GUIText)obj8.AddComponent(typeof(GUIText));
+        ammoObj.transform.position = ammoPos;
+        ammoObj.transform.parent = removableObj.transform;
+        ammoTxt = (GUIText)ammoObj.AddComponent(typeof(GUIText));
         ammoTxt.anchor = TextAnchor.UpperRight;
-        ammoTxt.pixelOffset = new Vector2(w - _pad - _num * 0.7f, h - _pad * 1.75f);
-        ammoTxt.fontSize = (int)(_num * 0.7f);
+        ammoTxt.pixelOffset = new Vector2(w - margin - size * 0.7f, h - margin * 1.75f);
+        ammoTxt.fontSize = (int)(size * 0.7f);
         ammoTxt.text = mag[@using] + " / " + amo[@using];
-        GameObject obj9 = (GameObject)Instantiate(pauseBtn);
-        Object.DontDestroyOnLoad(obj9);
-        obj9.transform.parent = obj.transform;
-        pauseBtnTex = obj9.guiTexture;
-        pauseBtnTex.pixelInset = new Rect(_pad, h - _num - _pad * 2 - _num * 0.8f, _num * 0.8f, _num * 0.8f);
+        GameObject pauseBtnObj = (GameObject)Instantiate(pauseBtn);
+        Object.DontDestroyOnLoad(pauseBtnObj);
+        pauseBtnObj.transform.parent = removableObj.transform;
+        pauseBtnTex = pauseBtnObj.guiTexture;
+        pauseBtnTex.pixelInset = new Rect(margin, h - size - margin * 2 - size * 0.8f, size * 0.8f, size * 0.8f);
         if (PlayerPrefs.GetInt("PauseBtnX") != 0)
         {
             Rect inset = pauseBtnTex.pixelInset;
@@ -279,11 +279,11 @@ public class Player_single : MonoBehaviour
             inset.y = PlayerPrefs.GetInt("PauseBtnY");
             pauseBtnTex.pixelInset = inset;
         }
-        GameObject obj10 = (GameObject)Instantiate(sbBtn);
-        Object.DontDestroyOnLoad(obj10);
-        obj10.transform.parent = obj.transform;
-        sbBtnTex = obj10.guiTexture;
-        sbBtnTex.pixelInset = new Rect(_pad, h - _num - _pad * 3 - _num * 0.8f * 2, _num * 0.8f, _num * 0.8f);
+        GameObject sbBtnObj = (GameObject)Instantiate(sbBtn);
+        Object.DontDestroyOnLoad(sbBtnObj);
+        sbBtnObj.transform.parent = removableObj.transform;
+        sbBtnTex = sbBtnObj.guiTexture;
+        sbBtnTex.pixelInset = new Rect(margin, h - size - margin * 3 - size * 0.8f * 2, size * 0.8f, size * 0.8f);
         if (PlayerPrefs.GetInt("SbBtnX") != 0)
         {
             Rect inset = sbBtnTex.pixelInset;
@@ -296,15 +296,15 @@ public class Player_single : MonoBehaviour
             inset.y = PlayerPrefs.GetInt("SbBtnY");
             sbBtnTex.pixelInset = inset;
         }
-        GameObject obj11 = (GameObject)Instantiate(joy);
-        Object.DontDestroyOnLoad(obj11);
-        Vector3 joyPos = obj11.transform.position;
+        GameObject joyObj = (GameObject)Instantiate(joy);
+        Object.DontDestroyOnLoad(joyObj);
+        Vector3 joyPos = joyObj.transform.position;
         joyPos.z += 1;
-        obj11.transform.position = joyPos;
-        obj11.transform.parent = obj.transform;
-        joyGUI = obj11.guiTexture;
+        joyObj.transform.position = joyPos;
+        joyObj.transform.parent = removableObj.transform;
+        joyGUI = joyObj.guiTexture;
         joyGUI.pixelInset = new Rect(w * 0.1f, w * 0.1f, w * 0.125f, w * 0.125f);
-        stick = (Joystick)obj11.GetComponent(typeof(Joystick));
+        stick = (Joystick)joyObj.GetComponent(typeof(Joystick));
         scrVig.pixelInset = new Rect(0, 0, w, h);
         Color vigColor = scrVig.color;
         vigColor.a = 0;
@@ -312,19 +312,19 @@ public class Player_single : MonoBehaviour
         dmg = dmgs[0];
         enemTag = "B";
         firePos = GameObject.Find("FirePosA").transform;
-        GameObject obj12 = GameObject.Find("ScoreBoardObj");
-        ScoreBoard = (ScoreBoard_single)obj12.GetComponent("ScoreBoard_single");
+        GameObject scoreBoardObj = GameObject.Find("ScoreBoardObj");
+        ScoreBoard = (ScoreBoard_single)scoreBoardObj.GetComponent("ScoreBoard_single");
         ScoreBoard.Add(gameObject);
-        string _str = "SpawnerB";
+        string spawnTag = "SpawnerB";
         if (enemTag == "B")
         {
-            _str = "SpawnerA";
+            spawnTag = "SpawnerA";
         }
-        GameObject[] obj13 = GameObject.FindGameObjectsWithTag(_str);
-        spawnPos = new Transform[obj13.Length];
+        GameObject[] spawners = GameObject.FindGameObjectsWithTag(spawnTag);
+        spawnPos = new Transform[spawners.Length];
         for (int i = 0; spawnPos.Length > i; i++)
         {
-            spawnPos[i] = obj13[i].transform;
+            spawnPos[i] = spawners[i].transform;
         }
     }
 
@@ -394,17 +394,17 @@ public class Player_single : MonoBehaviour
         else
         {
             Vector2 touchPos = Vector2.zero;
-            bool _fBtnT = false;
-            bool _pauseBtnTT = false;
-            bool _sbBtnT = false;
-            bool _adsBtnT = false;
-            bool _cP = false;
-            bool _cN = false;
-            bool _rLr = false;
-            var _arr30 = Input.touches;
-            for (int _i30 = 0; _i30 < _arr30.Length; _i30++)
+            bool hitFire = false;
+            bool hitPause = false;
+            bool hitScoreBoard = false;
+            bool hitAds = false;
+            bool hitPrev = false;
+            bool hitNext = false;
+            bool hitReload = false;
+            Touch[] touches = Input.touches;
+            for (int i = 0; i < touches.Length; i++)
             {
-                Touch t = _arr30[_i30];
+                Touch t = touches[i];
                 if (t.phase == TouchPhase.Began)
                 {
                     if (t.position.x < w / 3)
@@ -415,54 +415,54 @@ public class Player_single : MonoBehaviour
                 }
                 if (enableBtns)
                 {
-                    _fBtnT = fBtn.HitTest(t.position);
-                    _pauseBtnTT = pauseBtnTex.HitTest(t.position);
-                    _sbBtnT = sbBtnTex.HitTest(t.position);
-                    _adsBtnT = adsBtnTex.HitTest(t.position);
-                    _cP = false;
-                    _cN = false;
-                    _rLr = false;
+                    hitFire = fBtn.HitTest(t.position);
+                    hitPause = pauseBtnTex.HitTest(t.position);
+                    hitScoreBoard = sbBtnTex.HitTest(t.position);
+                    hitAds = adsBtnTex.HitTest(t.position);
+                    hitPrev = false;
+                    hitNext = false;
+                    hitReload = false;
                     if (cPrev.Contains(t.position))
                     {
-                        _cP = true;
+                        hitPrev = true;
                     }
                     if (cNext.Contains(t.position))
                     {
-                        _cN = true;
+                        hitNext = true;
                     }
                     if (reload.Contains(t.position))
                     {
-                        _rLr = true;
+                        hitReload = true;
                     }
                 }
                 if (t.phase == TouchPhase.Began)
                 {
-                    if (_fBtnT)
+                    if (hitFire)
                     {
                         fireGun = true;
                     }
-                    if (_pauseBtnTT)
+                    if (hitPause)
                     {
                         showMenu = true;
                         enableBtns = false;
                     }
-                    if (_sbBtnT)
+                    if (hitScoreBoard)
                     {
                         ScoreBoard.showSb = true;
                     }
-                    if (_adsBtnT)
+                    if (hitAds)
                     {
                         StartCoroutine(Ads());
                     }
-                    if (_cP)
+                    if (hitPrev)
                     {
                         StartCoroutine(ChangeGun(-1));
                     }
-                    if (_cN)
+                    if (hitNext)
                     {
                         StartCoroutine(ChangeGun(1));
                     }
-                    if (_rLr)
+                    if (hitReload)
                     {
                         StartCoroutine(Reload());
                     }
@@ -520,12 +520,12 @@ public class Player_single : MonoBehaviour
                 leapPos = Vector2.Lerp(leapPos, leap2Pos, Time.smoothDeltaTime * 13);
                 touchPos = (leap2Pos - leapPos) * dTime;
             }
-            float _aV = (spd / 7.5f) * (sensitivity / 50) * touchPos.x * 20000 / w;
-            float _aH = (spd / 7.5f) * (sensitivity / 50) * touchPos.y * 20000 / w;
-            smtDeltaPos.x = Mathf.Lerp(smtDeltaPos.x, _aV, dTime * smtVal);
-            smtDeltaPos.y = Mathf.Lerp(smtDeltaPos.y, _aH, dTime * smtVal);
-            toAngX -= _aH;
-            toAngY += _aV;
+            float yawDelta = (spd / 7.5f) * (sensitivity / 50) * touchPos.x * 20000 / w;
+            float pitchDelta = (spd / 7.5f) * (sensitivity / 50) * touchPos.y * 20000 / w;
+            smtDeltaPos.x = Mathf.Lerp(smtDeltaPos.x, yawDelta, dTime * smtVal);
+            smtDeltaPos.y = Mathf.Lerp(smtDeltaPos.y, pitchDelta, dTime * smtVal);
+            toAngX -= pitchDelta;
+            toAngY += yawDelta;
         }
         toAngX = Mathf.Clamp(toAngX, -80, 80);
         Vector3 camAngles = camTf.localEulerAngles;
