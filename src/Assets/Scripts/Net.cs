@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -383,7 +382,7 @@ public class Net : MonoBehaviour
 				{
 					GUI.Box(new Rect(w * (1 - box.x), h * box.y * i + box.y * h * 0.1f * i - scrPos, w * box.x - pad, h * box.y), string.Empty);
 					GUI.Label(new Rect(w * (1 - box.x) + w * 0.125f, h * box.y * i + box.y * h * 0.1f * i + h * btn.y / 2 - scrPos, w - (w * (1 - box.x) + w * btn.x * 1.75f), h * box.y - h * btn.y), data[i].gameName);
-					string connectStr = RuntimeServices.op_Addition(RuntimeServices.op_Addition(data[i].connectedPlayers, " / "), data[i].playerLimit);
+					string connectStr = data[i].connectedPlayers + " / " + data[i].playerLimit;
 					GUI.Label(new Rect(w * (1 - box.x) + h * btn.y / 2, h * box.y * i + box.y * h * 0.1f * i + h * btn.y / 2 - scrPos, w * btn.x - h * btn.y / 2, h * box.y - h * btn.y), connectStr);
 					if (GUI.Button(new Rect(w * (1 - btn.x), h * box.y * i + box.y * h * 0.1f * i + h * btn.y / 2 - scrPos, w * btn.x - h * btn.y / 2 - pad, h * box.y - h * btn.y), "Connect"))
 					{
@@ -395,7 +394,7 @@ public class Net : MonoBehaviour
 				{
 					if (pings.Length != 0)
 					{
-						GUI.Label(new Rect(w * (1 - btn.x * 1.6f), h * box.y * i + box.y * h * 0.1f * i + h * btn.y / 2 - scrPos, w * btn.x - h * btn.y / 2 - pad, h * box.y - h * btn.y), RuntimeServices.op_Addition("Ping:", pings[i]));
+						GUI.Label(new Rect(w * (1 - btn.x * 1.6f), h * box.y * i + box.y * h * 0.1f * i + h * btn.y / 2 - scrPos, w * btn.x - h * btn.y / 2 - pad, h * box.y - h * btn.y), "Ping:" + pings[i]);
 					}
 				}
 			}
@@ -407,17 +406,17 @@ public class Net : MonoBehaviour
 				GUI.skin.textField.fontSize = (int)(this.w / 23);
 				playerName = GUI.TextField(new Rect(rect3.x, rect3.y, colW * 3, rect3.height * 0.125f), playerName);
 				GUI.Box(new Rect(this.w - rect3.x - colW + guiPos * 2, rect3.y, colW, colW), new GUIContent(rank.ToString(), rankTex));
-				object[] objArray = new object[]{ RuntimeServices.op_Addition("K/D : ", statusKDR.ToString()), RuntimeServices.op_Addition("Kills : ", statusKills.ToString()), RuntimeServices.op_Addition("Deaths : ", statusDeaths.ToString()), "Statistics", "Close" };
+				string[] statusText = new string[]{ "K/D : " + statusKDR.ToString(), "Kills : " + statusKills.ToString(), "Deaths : " + statusDeaths.ToString(), "Statistics", "Close" };
 				float cellH = (rect3.height - colW) / 5;
-				for (int i = 0; objArray.Length > i; i++)
+				for (int i = 0; statusText.Length > i; i++)
 				{
 					if (i < 3)
 					{
-						GUI.Box(new Rect(rect3.x + colW * 3, rect3.y + colW + cellH * i, colW, cellH), objArray[i].ToString());
+						GUI.Box(new Rect(rect3.x + colW * 3, rect3.y + colW + cellH * i, colW, cellH), statusText[i]);
 					}
 					else
 					{
-						if (GUI.Button(new Rect(rect3.x + colW * 3, rect3.y + colW + cellH * i, colW, cellH), objArray[i].ToString()))
+						if (GUI.Button(new Rect(rect3.x + colW * 3, rect3.y + colW + cellH * i, colW, cellH), statusText[i]))
 						{
 							if (i == 4)
 							{
@@ -440,10 +439,10 @@ public class Net : MonoBehaviour
 				Rect rect4 = new Rect(this.h * 0.8f * 1.618f + this.h * 0.1f + (guiPos * 2.5f + 2.5f * ((this.w - this.h * 0.8f * 1.618f) / 2 - this.h * 0.05f)), this.h * 0.05f, this.w - (this.h * 0.8f * 1.618f + this.h * 0.15f), this.h * 0.8f);
 				GUI.Box(rect4, string.Empty);
 				float height = rect4.height / 4f;
-				GUI.Box(new Rect(rect4.x, rect4.y, rect4.width, height), RuntimeServices.op_Addition("Win : ", statusWon.ToString()));
-				GUI.Box(new Rect(rect4.x, rect4.y + height * 1, rect4.width, height), RuntimeServices.op_Addition("Lose : ", statusLost.ToString()));
-				GUI.Box(new Rect(rect4.x, rect4.y + height * 2, rect4.width, height), RuntimeServices.op_Addition("W/L : ", statusWLR.ToString()));
-				GUI.Box(new Rect(rect4.x, rect4.y + height * 3, rect4.width, height), RuntimeServices.op_Addition("times played : \n", statusTimesPlayed.ToString()));
+				GUI.Box(new Rect(rect4.x, rect4.y, rect4.width, height), "Win : " + statusWon.ToString());
+				GUI.Box(new Rect(rect4.x, rect4.y + height * 1, rect4.width, height), "Lose : " + statusLost.ToString());
+				GUI.Box(new Rect(rect4.x, rect4.y + height * 2, rect4.width, height), "W/L : " + statusWLR.ToString());
+				GUI.Box(new Rect(rect4.x, rect4.y + height * 3, rect4.width, height), "times played : \n" + statusTimesPlayed.ToString());
 				string[] slotStr = new string[]{ "Primary", "Secondary", "Tertiary" };
 				float weaponButtonH = rect3.height * 0.08f;
 				GUI.Box(new Rect(rect3.x, rect3.y + rect3.height * 0.125f, colW * 3, rect3.height * 0.08f), "Weapons");
@@ -456,10 +455,10 @@ public class Net : MonoBehaviour
 					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH, colW, weaponInfoH), gunName[wepSlot[i]]);
 					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH, colW, weaponInfoH * 2), gunTex[wepSlot[i]]);
 					GUI.skin.box.alignment = TextAnchor.MiddleLeft;
-					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 3, colW, weaponInfoH), RuntimeServices.op_Addition("DMG : ", gunDmg[wepSlot[i]]));
-					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 4, colW, weaponInfoH), RuntimeServices.op_Addition("RPM : ", gunRpm[wepSlot[i]]));
-					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 5, colW, weaponInfoH), RuntimeServices.op_Addition("REC : ", gunRec[wepSlot[i]]));
-					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 6, colW, weaponInfoH), RuntimeServices.op_Addition("MAG : ", gunAmo[wepSlot[i]]));
+					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 3, colW, weaponInfoH), "DMG : " + gunDmg[wepSlot[i]]);
+					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 4, colW, weaponInfoH), "RPM : " + gunRpm[wepSlot[i]]);
+					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 5, colW, weaponInfoH), "REC : " + gunRec[wepSlot[i]]);
+					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 6, colW, weaponInfoH), "MAG : " + gunAmo[wepSlot[i]]);
 					GUI.skin.box.alignment = TextAnchor.MiddleCenter;
 					int prev = wepSlot[i];
 					bool dupe = true;
@@ -560,7 +559,7 @@ public class Net : MonoBehaviour
 					}
 					if (i == PlayerPrefs.GetInt("aimMode"))
 					{
-						p = RuntimeServices.op_Addition(RuntimeServices.op_Addition("[ ", p), " ]".ToString());
+						p = "[ " + p + " ]";
 					}
 					if (GUI.Button(new Rect(aimNow1 + aimNow3 / 3 * i, aimNow2, aimNow3 / 3, modeH), p))
 					{
@@ -599,7 +598,7 @@ public class Net : MonoBehaviour
 					}
 					if (i == PlayerPrefs.GetInt("graphicQuality"))
 					{
-						p = RuntimeServices.op_Addition(RuntimeServices.op_Addition("[ ", p), " ]".ToString());
+						p = "[ " + p + " ]";
 					}
 					if (GUI.Button(new Rect(aimNow1 + aimNow3 / 3 * i, oRect.y + oh * 4 * 0.8f, aimNow3 / 3, oh), p))
 					{

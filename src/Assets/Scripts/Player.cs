@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -1225,7 +1224,7 @@ public class Player : MonoBehaviour
 		gameObject.name = info[1];
 		for (int i = 0; ScoreBoard.playerIDs.length > i; i++)
 		{
-			if (RuntimeServices.EqualityOperator(ScoreBoard.playerIDs[i], info[0]))
+			if (Equals(ScoreBoard.playerIDs[i], info[0]))
 			{
 				ScoreBoard.playerNames[i] = info[1];
 			}
