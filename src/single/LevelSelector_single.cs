@@ -528,123 +528,115 @@ public class LevelSelector_single : MonoBehaviour
 	public virtual new void ShowHUD ()
 	{
 		GameObject removable = new GameObject("removableObj");
-		GameObject createB = (UnityEngine.Object.Instantiate(joyBase) as GameObject);
-		createB.transform.parent = removable.transform;
-		joyBaseGUI = createB.guiTexture;
+		GameObject joyBaseObj = (UnityEngine.Object.Instantiate(joyBase) as GameObject);
+		joyBaseObj.transform.parent = removable.transform;
+		joyBaseGUI = joyBaseObj.guiTexture;
 		joyBaseGUI.pixelInset = new Rect(w * 0.1f, w * 0.1f, w * 0.125f, w * 0.125f);
-		GameObject createB2 = (GameObject)UnityEngine.Object.Instantiate(fireBtn);
-		DontDestroyOnLoad(createB2);
-		createB2.transform.parent = removable.transform;
-		fBtn = createB2.guiTexture;
+		GameObject fireBtnObj = (GameObject)UnityEngine.Object.Instantiate(fireBtn);
+		DontDestroyOnLoad(fireBtnObj);
+		fireBtnObj.transform.parent = removable.transform;
+		fBtn = fireBtnObj.guiTexture;
 		fBtn.pixelInset = new Rect(w - w * 0.25f, h * 0.3f, w * 0.1f, w * 0.1f);
 		if (PlayerPrefs.GetInt("FireBtnX") != 0) {
-			int x = PlayerPrefs.GetInt("FireBtnX");
-			Rect pixelInset = fBtn.pixelInset;
-			pixelInset.x = x;
-			fBtn.pixelInset = pixelInset;
+			Rect inset = fBtn.pixelInset;
+			inset.x = PlayerPrefs.GetInt("FireBtnX");
+			fBtn.pixelInset = inset;
 		}
 		if (PlayerPrefs.GetInt("FireBtnY") != 0) {
-			int y = PlayerPrefs.GetInt("FireBtnY");
-			Rect pixelInset2 = fBtn.pixelInset;
-			pixelInset2.y = y;
-			fBtn.pixelInset = pixelInset2;
+			Rect inset = fBtn.pixelInset;
+			inset.y = PlayerPrefs.GetInt("FireBtnY");
+			fBtn.pixelInset = inset;
 		}
-		GameObject createB3 = (GameObject)UnityEngine.Object.Instantiate(adsBtn);
-		DontDestroyOnLoad(createB3);
-		createB3.transform.parent = removable.transform;
-		adsBtnTex = createB3.guiTexture;
+		GameObject adsBtnObj = (GameObject)UnityEngine.Object.Instantiate(adsBtn);
+		DontDestroyOnLoad(adsBtnObj);
+		adsBtnObj.transform.parent = removable.transform;
+		adsBtnTex = adsBtnObj.guiTexture;
 		adsBtnTex.pixelInset = new Rect(w - w * 0.08f - w * 0.01f, w * 0.05f, w * 0.08f, w * 0.08f);
 		if (PlayerPrefs.GetInt("AdsBtnX") != 0) {
-			int x2 = PlayerPrefs.GetInt("AdsBtnX");
-			Rect pixelInset3 = adsBtnTex.pixelInset;
-			pixelInset3.x = x2;
-			adsBtnTex.pixelInset = pixelInset3;
+			Rect inset = adsBtnTex.pixelInset;
+			inset.x = PlayerPrefs.GetInt("AdsBtnX");
+			adsBtnTex.pixelInset = inset;
 		}
 		if (PlayerPrefs.GetInt("AdsBtnY") != 0) {
-			int y2 = PlayerPrefs.GetInt("AdsBtnY");
-			Rect pixelInset4 = adsBtnTex.pixelInset;
-			pixelInset4.y = y2;
-			adsBtnTex.pixelInset = pixelInset4;
+			Rect inset = adsBtnTex.pixelInset;
+			inset.y = PlayerPrefs.GetInt("AdsBtnY");
+			adsBtnTex.pixelInset = inset;
 		}
 		float padding = w * 0.0075f;
-		GameObject createB4 = (GameObject)UnityEngine.Object.Instantiate(hpBg);
-		DontDestroyOnLoad(createB4);
-		createB4.transform.parent = removable.transform;
-		GUITexture co = createB4.guiTexture;
-		co.pixelInset = new Rect(padding, h - size - padding, size * 4, size);
-		GameObject ho = new GameObject();
-		ho.layer = 9;
-		ho.transform.parent = removable.transform;
-		DontDestroyOnLoad(ho);
-		Vector3 hoPos = ho.transform.position;
-		hoPos.z = hoPos.z + 1;
-		ho.transform.position = hoPos;
-		healthTxt = (ho.AddComponent(typeof(GUIText)) as GUIText);
+		GameObject hpBgObj = (GameObject)UnityEngine.Object.Instantiate(hpBg);
+		DontDestroyOnLoad(hpBgObj);
+		hpBgObj.transform.parent = removable.transform;
+		GUITexture hpBgTex = hpBgObj.guiTexture;
+		hpBgTex.pixelInset = new Rect(padding, h - size - padding, size * 4, size);
+		GameObject healthObj = new GameObject();
+		healthObj.layer = 9;
+		healthObj.transform.parent = removable.transform;
+		DontDestroyOnLoad(healthObj);
+		Vector3 healthPos = healthObj.transform.position;
+		healthPos.z += 1;
+		healthObj.transform.position = healthPos;
+		healthTxt = (healthObj.AddComponent(typeof(GUIText)) as GUIText);
 		healthTxt.pixelOffset = new Vector2(padding + size * 0.7f, h - padding * 1.25f);
 		healthTxt.fontSize = (int)(size * 0.9f);
 		healthTxt.text = "+ 100";
-		GameObject createB5 = (GameObject)UnityEngine.Object.Instantiate(ammoBg);
-		DontDestroyOnLoad(createB5);
-		createB5.transform.parent = removable.transform;
-		ammoBtn = createB5.guiTexture;
+		GameObject ammoBgObj = (GameObject)UnityEngine.Object.Instantiate(ammoBg);
+		DontDestroyOnLoad(ammoBgObj);
+		ammoBgObj.transform.parent = removable.transform;
+		ammoBtn = ammoBgObj.guiTexture;
 		ammoBtn.pixelInset = new Rect(w - size * 4 - padding, h - size - padding, size * 4, size);
 		cPrev = new Rect(w - size * 4 - padding, h - size - padding, size * 4 * 0.25f, size);
 		cNext = new Rect(w - size * 4 - padding + size * 4 * 0.75f, h - size - padding, size * 4 * 0.25f, size);
 		reload = new Rect(w - size * 4 - padding + size * 4 * 0.25f, h - size - padding, size * 4 * 0.75f, size);
-		GameObject lo = new GameObject();
-		lo.layer = 9;
-		DontDestroyOnLoad(lo);
-		Vector3 loPos = lo.transform.position;
-		loPos.z = loPos.z + 1;
-		lo.transform.position = loPos;
-		lo.transform.parent = removable.transform;
-		ammoTxt = (lo.AddComponent(typeof(GUIText)) as GUIText);
+		GameObject ammoObj = new GameObject();
+		ammoObj.layer = 9;
+		DontDestroyOnLoad(ammoObj);
+		Vector3 ammoPos = ammoObj.transform.position;
+		ammoPos.z += 1;
+		ammoObj.transform.position = ammoPos;
+		ammoObj.transform.parent = removable.transform;
+		ammoTxt = (ammoObj.AddComponent(typeof(GUIText)) as GUIText);
 		ammoTxt.anchor = TextAnchor.UpperRight;
 		ammoTxt.pixelOffset = new Vector2(w - padding - size * 0.7f, h - padding * 1.75f);
 		ammoTxt.fontSize = (int)(size * 0.7f);
 		ammoTxt.text = "31 / 200";
-		GameObject createB6 = (GameObject)UnityEngine.Object.Instantiate(pauseBtn);
-		DontDestroyOnLoad(createB6);
-		createB6.transform.parent = removable.transform;
-		pauseBtnTex = createB6.guiTexture;
+		GameObject pauseBtnObj = (GameObject)UnityEngine.Object.Instantiate(pauseBtn);
+		DontDestroyOnLoad(pauseBtnObj);
+		pauseBtnObj.transform.parent = removable.transform;
+		pauseBtnTex = pauseBtnObj.guiTexture;
 		pauseBtnTex.pixelInset = new Rect(padding, h - size - padding * 2 - size * 0.8f, size * 0.8f, size * 0.8f);
 		if (PlayerPrefs.GetInt("PauseBtnX") != 0) {
-			int x3 = PlayerPrefs.GetInt("PauseBtnX");
-			Rect pixelInset5 = pauseBtnTex.pixelInset;
-			pixelInset5.x = x3;
-			pauseBtnTex.pixelInset = pixelInset5;
+			Rect inset = pauseBtnTex.pixelInset;
+			inset.x = PlayerPrefs.GetInt("PauseBtnX");
+			pauseBtnTex.pixelInset = inset;
 		}
 		if (PlayerPrefs.GetInt("PauseBtnY") != 0) {
-			int y3 = PlayerPrefs.GetInt("PauseBtnY");
-			Rect pixelInset6 = pauseBtnTex.pixelInset;
-			pixelInset6.y = y3;
-			pauseBtnTex.pixelInset = pixelInset6;
+			Rect inset = pauseBtnTex.pixelInset;
+			inset.y = PlayerPrefs.GetInt("PauseBtnY");
+			pauseBtnTex.pixelInset = inset;
 		}
-		GameObject createB7 = (GameObject)UnityEngine.Object.Instantiate(sbBtn);
-		DontDestroyOnLoad(createB7);
-		createB7.transform.parent = removable.transform;
-		sbBtnTex = createB7.guiTexture;
+		GameObject sbBtnObj = (GameObject)UnityEngine.Object.Instantiate(sbBtn);
+		DontDestroyOnLoad(sbBtnObj);
+		sbBtnObj.transform.parent = removable.transform;
+		sbBtnTex = sbBtnObj.guiTexture;
 		sbBtnTex.pixelInset = new Rect(padding, h - size - padding * 3 - size * 0.8f * 2, size * 0.8f, size * 0.8f);
 		if (PlayerPrefs.GetInt("SbBtnX") != 0) {
-			int x4 = PlayerPrefs.GetInt("SbBtnX");
-			Rect pixelInset7 = sbBtnTex.pixelInset;
-			pixelInset7.x = x4;
-			sbBtnTex.pixelInset = pixelInset7;
+			Rect inset = sbBtnTex.pixelInset;
+			inset.x = PlayerPrefs.GetInt("SbBtnX");
+			sbBtnTex.pixelInset = inset;
 		}
 		if (PlayerPrefs.GetInt("SbBtnY") != 0) {
-			int y4 = PlayerPrefs.GetInt("SbBtnY");
-			Rect pixelInset8 = sbBtnTex.pixelInset;
-			pixelInset8.y = y4;
-			sbBtnTex.pixelInset = pixelInset8;
+			Rect inset = sbBtnTex.pixelInset;
+			inset.y = PlayerPrefs.GetInt("SbBtnY");
+			sbBtnTex.pixelInset = inset;
 		}
-		GameObject createB8 = (GameObject)UnityEngine.Object.Instantiate(joy);
-		DontDestroyOnLoad(createB8);
-		Vector3 joyPos = createB8.transform.position;
-		joyPos.z = joyPos.z + 1;
-		createB8.transform.position = joyPos;
-		createB8.transform.parent = removable.transform;
-		joyGUI = createB8.guiTexture;
+		GameObject joyObj = (GameObject)UnityEngine.Object.Instantiate(joy);
+		DontDestroyOnLoad(joyObj);
+		Vector3 joyPos = joyObj.transform.position;
+		joyPos.z += 1;
+		joyObj.transform.position = joyPos;
+		joyObj.transform.parent = removable.transform;
+		joyGUI = joyObj.guiTexture;
 		joyGUI.pixelInset = new Rect(w * 0.1f, w * 0.1f, w * 0.125f, w * 0.125f);
-		stick = (createB8.GetComponent(typeof(Joystick)) as Joystick);
+		stick = (joyObj.GetComponent(typeof(Joystick)) as Joystick);
 	}
 }
