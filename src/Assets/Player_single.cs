@@ -1162,7 +1162,7 @@ public class Player_single : MonoBehaviour
                 }
                 if (_im == PlayerPrefs.GetInt("aimMode"))
                 {
-                    _butTxt = "[ " + _butTxt + " ]".ToString();
+                    _butTxt = "[ " + _butTxt + " ]";
                 }
                 if (GUI.Button(new Rect(_amMenuX + _amMenuW / 3 * _im, _amMenuY, _amMenuW / 3, _amBH), _butTxt))
                 {

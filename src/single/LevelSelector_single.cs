@@ -275,19 +275,17 @@ public class LevelSelector_single : MonoBehaviour
 			if (GUI.Button(prev, "<")) {
 				lvlNum = Mathf.Clamp(lvlNum - 1, 0, lvlTexs.Length - 1);
 				bgGuiTex.texture = bgTexs[lvlNum];
-				float a = 0;
-				Color tempC = bgGuiTex.color;
-				tempC.a = a;
-				bgGuiTex.color = tempC;
+				Color bgColor = bgGuiTex.color;
+				bgColor.a = 0;
+				bgGuiTex.color = bgColor;
 			}
 			prev.x += (table.xMax - paddingWidth * 4 - prev.width);
 			if (GUI.Button(prev, ">")) {
 				lvlNum = Mathf.Clamp(lvlNum + 1, 0, lvlTexs.Length - 1);
 				bgGuiTex.texture = bgTexs[lvlNum];
-				float a = 0;
-				Color tempC = bgGuiTex.color;
-				tempC.a = a;
-				bgGuiTex.color = tempC;
+				Color bgColor = bgGuiTex.color;
+				bgColor.a = 0;
+				bgGuiTex.color = bgColor;
 			}
 			GUI.skin.box.alignment = TextAnchor.MiddleCenter;
 			GUI.Box(new Rect(paddingWidth * 3 + paddingWidth * 4 + paddingWidth, prev.y, table.xMax - paddingWidth * 4 - (paddingWidth * 4 + paddingWidth) * 2, prev.height), lvlTexs[lvlNum]);
@@ -360,7 +358,7 @@ public class LevelSelector_single : MonoBehaviour
 				float iiH = iH / 7;
 				string n = gunName[wepSlot[i]];
 				if (gunRank[wepSlot[i]] > rank) {
-					n = "Lock [Rank : " + gunRank[wepSlot[i]] + "]".ToString();
+					n = "Lock [Rank : " + gunRank[wepSlot[i]] + "]";
 					isLocked = true;
 				}
 				GUI.Box(new Rect(weponWindow.x + guiBoxW * i, pY + uH, guiBoxW, iiH), n);
@@ -441,7 +439,7 @@ public class LevelSelector_single : MonoBehaviour
 				if (i == 0) label = strings[27];
 				if (i == 1) label = strings[28];
 				if (i == 2) label = strings[29];
-				if (i == PlayerPrefs.GetInt("aimMode")) label = "[ " + label + " ]".ToString();
+				if (i == PlayerPrefs.GetInt("aimMode")) label = "[ " + label + " ]";
 				if (GUI.Button(new Rect(hhX + hhW / 3 * i, hhY, hhW / 3, hY), label)) PlayerPrefs.SetInt("aimMode", i);
 			}
 			if (GUI.Button(new Rect(weponWindow.x, weponWindow.y + mSH * 4 * 0.8f + mSH, weponWindow.width, mSH), strings[6])) guiStatus = 0;
@@ -463,7 +461,7 @@ public class LevelSelector_single : MonoBehaviour
 				if (i == 0) label = strings[26];
 				if (i == 1) label = strings[25];
 				if (i == 2) label = strings[24];
-				if (i == PlayerPrefs.GetInt("graphicQuality")) label = "[ " + label + " ]".ToString();
+				if (i == PlayerPrefs.GetInt("graphicQuality")) label = "[ " + label + " ]";
 				if (GUI.Button(new Rect(hhX + hhW / 3 * i, weponWindow.y + mSH * 4 * 0.8f, hhW / 3, mSH), label)) {
 					PlayerPrefs.SetInt("graphicQuality", i);
 					if (i == 0) QualitySettings.currentLevel = QualityLevel.Fastest;

@@ -205,7 +205,7 @@ public class Net : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		Screen.sleepTimeout = (-1);
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		DontDestroyOnLoad(this);
 		w = Screen.width;
 		h = Screen.height;
@@ -214,8 +214,7 @@ public class Net : MonoBehaviour
 
 	public virtual System.Collections.IEnumerator Start()
 	{
-		Ping ServerPing = null;
-		ServerPing = new Ping(MasterServer.ipAddress);
+		Ping ServerPing = new Ping(MasterServer.ipAddress);
 		while (!ServerPing.isDone)
 		{
 			yield return null;
@@ -233,7 +232,7 @@ public class Net : MonoBehaviour
 	public virtual void CreatePlayer()
 	{
 		connected = true;
-		GameObject newObj = (GameObject)Network.Instantiate(prefab, transform.position, transform.rotation, 1);
+		Network.Instantiate(prefab, transform.position, transform.rotation, 1);
 	}
 
 	public virtual void OnDisconnectedFromServer()
@@ -301,7 +300,7 @@ public class Net : MonoBehaviour
 	public virtual System.Collections.IEnumerator CreateServer(string lvlStr)
 	{
 		string errorStr = "foo!";
-		ip = MasterServer.ipAddress.ToString();
+		ip = MasterServer.ipAddress;
 		port = MasterServer.port.ToString();
 		while (errorStr != "NoError")
 		{

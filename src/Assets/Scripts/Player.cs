@@ -1207,7 +1207,7 @@ public class Player : MonoBehaviour
 		currentHealth = (int)(currentHealth - float.Parse(info[0]));
 		if (currentHealth <= 0)
 		{
-			print(networkView.viewID + " Killed by " + info[1].ToString());
+			print(networkView.viewID + " Killed by " + info[1]);
 			ScoreBoard.AddScore(networkView.viewID.ToString(), info[1]);
 			Respawn();
 		}
@@ -1236,7 +1236,7 @@ public class Player : MonoBehaviour
 		if (team == "null")
 		{
 			NetworkViewID viewID = networkView.viewID;
-			networkView.RPC("SetPlayerTeam", RPCMode.All, viewID, gameObject.tag.ToString());
+			networkView.RPC("SetPlayerTeam", RPCMode.All, viewID, gameObject.tag);
 		}
 		else
 		{
@@ -1263,7 +1263,7 @@ public class Player : MonoBehaviour
 	{
 		NetworkView send = NetworkView.Find(senderID);
 		GameObject target = send.observed.gameObject;
-		string[] array = new string[] { senderID.ToString(), name.ToString() };
+		string[] array = new string[] { senderID.ToString(), name };
 		target.SendMessage("SetMyName", array);
 		print(array[1]);
 	}
@@ -1309,9 +1309,9 @@ public class Player : MonoBehaviour
 			sensitivity = PlayerPrefs.GetFloat("aimSensi");
 			float modeHeight = rowHeight * 4 * 0.8f - rowHeight * 2.5f;
 			GUI.Box(new Rect(rect.x, rect.y + rowHeight + rowHeight / 2, rect.width * 0.2f, modeHeight), "AimMode");
-			float x2 = rect.x + rect.width * 0.2f;
-			float y2 = rect.y + rowHeight + rowHeight / 2;
-			float width = rect.width * 0.8f;
+			float modeX = rect.x + rect.width * 0.2f;
+			float modeY = rect.y + rowHeight + rowHeight / 2;
+			float modeWidth = rect.width * 0.8f;
 			for (int i = 0; 3 > i; i++)
 			{
 				string text = null;
@@ -1331,7 +1331,7 @@ public class Player : MonoBehaviour
 				{
 					text = "[ " + text + " ]";
 				}
-				if (GUI.Button(new Rect(x2 + width / 3 * i, y2, width / 3, modeHeight), text))
+				if (GUI.Button(new Rect(modeX + modeWidth / 3 * i, modeY, modeWidth / 3, modeHeight), text))
 				{
 					lookInputMode = i;
 					PlayerPrefs.SetInt("aimMode", i);

@@ -46,7 +46,6 @@ public class ScoreBoard : MonoBehaviour {
   public IEnumerator SyncScoreBoard () {
     while (playerNames.length==0) yield return null;
     scrStrA=scrStrB=string.Empty;
-    string[] newPlayerIDs = new string[playerIDs.length];
     for (var i=0; i<playerIDs.length; i++) {
       if (!Equals(playerIDs[i], "Disconnected")) {
         if (Equals(playerTeams[i], "A")) scrStrA+=playerNames[i]+" : "+kills[i]+" / "+deaths[i]+"\n";
@@ -64,13 +63,13 @@ public class ScoreBoard : MonoBehaviour {
     var gosB = GameObject.FindGameObjectsWithTag ("B");
     if (gosA.Length<=gosB.Length) newPlayer.tag = "A";
     else newPlayer.tag = "B";
-    playerTeams.Push (newPlayer.tag.ToString());
+    playerTeams.Push (newPlayer.tag);
     for (var i=0; i<playerObjs.length; i++) {
       GameObject tgGo = (GameObject)playerObjs[i];
       tgGo.SendMessage("SetMyTeam","null");
     }
     playerIDs.Push ((newPlayer.networkView.viewID).ToString ());
-    playerNames.Push ((newPlayer.name).ToString ());
+    playerNames.Push (newPlayer.name);
     kills.push (0);
     deaths.push (0);
     StartCoroutine(SyncScoreBoard());
@@ -238,7 +237,7 @@ public class ScoreBoard : MonoBehaviour {
   }
 
   void Update () {
-    if (!killLogObj==false) {
+    if (killLogObj) {
       stpTime-=Time.deltaTime;
       if (stpTime<0) {
         Vector2 offset = killLog.pixelOffset;

@@ -67,7 +67,7 @@ public class ScoreBoard_single : MonoBehaviour
 		yield return null;
 		GUITexture scrDspObj = ((GameObject)Instantiate(scrDspBg)).guiTexture;
 		scrDspObj.pixelInset = new Rect(w/2-w*0.06f, h-w*0.0075f-w*0.06f, w*0.12f, w*0.06f);
-		scrDsp = (GUIText)new GameObject().gameObject.AddComponent(typeof(GUIText));
+		scrDsp = (GUIText)new GameObject().AddComponent(typeof(GUIText));
 		scrDsp.gameObject.layer = 9;
 		Vector3 pos = scrDsp.gameObject.transform.position;
 		pos.z = 1;
@@ -119,9 +119,9 @@ public class ScoreBoard_single : MonoBehaviour
 		{
 			playerStr = "bot" + i;
 			if (i==0) playerStr = "Player";
-			scrStrA += playerStr + " : " + killsA[i] + " / " + deathsA[i] + "\n".ToString();
+			scrStrA += playerStr + " : " + killsA[i] + " / " + deathsA[i] + "\n";
 		}
-		for (i=0; i<playersB.length; i++) scrStrB += "bot" + i + " : " + killsB[i] + " / " + deathsB[i] + "\n".ToString();
+		for (i=0; i<playersB.length; i++) scrStrB += "bot" + i + " : " + killsB[i] + " / " + deathsB[i] + "\n";
 	}
 
 	public void AddScore(int kill, int death, int team)
@@ -246,7 +246,7 @@ public class ScoreBoard_single : MonoBehaviour
 			float side = w-(h*0.05f*2+w-w*0.1f*2-w*0.1f*0.25f)-h*0.05f;
 			GUI.Box(new Rect(guiPos2, h*0.05f, side, h*0.9f), string.Empty);
 			GUI.skin.box.alignment = TextAnchor.MiddleCenter;
-			if (isRankUp) GUI.Box(new Rect(guiPos2, h*0.05f, side, side*1.5f), new GUIContent(newRank+"\nRank Up !".ToString(), rankTex));
+			if (isRankUp) GUI.Box(new Rect(guiPos2, h*0.05f, side, side*1.5f), new GUIContent(newRank+"\nRank Up !", rankTex));
 			if (GUI.Button(new Rect(guiPos2, h*0.05f+h*0.9f-side*0.5f, side, side*0.5f), "Disconnect")) Application.LoadLevel("LevelSelector_single");
 		}
 		else if (Input.GetKey("tab") || showSb)
