@@ -355,26 +355,26 @@ public class Net : MonoBehaviour
 				btnRect.width *= 4;
 				rect = new Rect(btnRect.x, btnRect.y + rowH + pad, btnRect.xMax - pad * 2, h - (rowH * 3 + pad * 7));
 				GUI.Box(rect, string.Empty);
-				Rect rect2 = new Rect(pad * 3, h - (rowH * 2 + pad * 5 + rowH - pad * 2), rect.xMax - pad * 4, rowH - pad * 2);
-				if (GUI.Button(rect2, "Create Game"))
+				Rect createRect = new Rect(pad * 3, h - (rowH * 2 + pad * 5 + rowH - pad * 2), rect.xMax - pad * 4, rowH - pad * 2);
+				if (GUI.Button(createRect, "Create Game"))
 				{
 					StartCoroutine_Auto(CreateServer(lvlStrs[lvlNum]));
 				}
-				rect2.y = pad * 4 + rowH;
-				rect2.height = rowH / 2;
-				gameName = GUI.TextField(rect2, gameName);
-				rect2 = new Rect(pad * 3, pad * 5 + rowH + rowH / 2, pad * 4, h - (pad * 5 + rowH + rowH / 2) - (pad * 6 + rowH * 2 + rowH - pad * 2));
-				if (GUI.Button(rect2, "<"))
+				createRect.y = pad * 4 + rowH;
+				createRect.height = rowH / 2;
+				gameName = GUI.TextField(createRect, gameName);
+				createRect = new Rect(pad * 3, pad * 5 + rowH + rowH / 2, pad * 4, h - (pad * 5 + rowH + rowH / 2) - (pad * 6 + rowH * 2 + rowH - pad * 2));
+				if (GUI.Button(createRect, "<"))
 				{
 					lvlNum = Mathf.Clamp(lvlNum - 1, 0, lvlTexs.Length - 1);
 				}
-				rect2.x += rect.xMax - pad * 4 - rect2.width;
-				if (GUI.Button(rect2, ">"))
+				createRect.x += rect.xMax - pad * 4 - createRect.width;
+				if (GUI.Button(createRect, ">"))
 				{
 					lvlNum = Mathf.Clamp(lvlNum + 1, 0, lvlTexs.Length - 1);
 				}
 				GUI.skin.box.alignment = TextAnchor.MiddleCenter;
-				GUI.Box(new Rect(pad * 3 + pad * 4 + pad, rect2.y, rect.xMax - pad * 4 - (pad * 4 + pad) * 2, rect2.height), lvlTexs[lvlNum]);
+				GUI.Box(new Rect(pad * 3 + pad * 4 + pad, createRect.y, rect.xMax - pad * 4 - (pad * 4 + pad) * 2, createRect.height), lvlTexs[lvlNum]);
 				HostData[] data = MasterServer.PollHostList();
 				scrPos = Mathf.Clamp(scrPos, -pad, (h * box.y + pad) * data.Length - (h * box.y + pad));
 				for (int i = 0; i < data.Length; i++)
@@ -399,23 +399,23 @@ public class Net : MonoBehaviour
 			}
 			else if (!showOption)
 			{
-				Rect rect3 = new Rect((w - h * 0.8f * 1.618f) / 2 + guiPos, h * 0.05f, h * 0.8f * 1.618f, h * 0.8f);
-				float colW = rect3.width / 4;
-				GUI.Box(rect3, string.Empty);
-				GUI.skin.textField.fontSize = (int)(this.w / 23);
-				playerName = GUI.TextField(new Rect(rect3.x, rect3.y, colW * 3, rect3.height * 0.125f), playerName);
-				GUI.Box(new Rect(this.w - rect3.x - colW + guiPos * 2, rect3.y, colW, colW), new GUIContent(rank.ToString(), rankTex));
+				Rect profileRect = new Rect((w - h * 0.8f * 1.618f) / 2 + guiPos, h * 0.05f, h * 0.8f * 1.618f, h * 0.8f);
+				float colW = profileRect.width / 4;
+				GUI.Box(profileRect, string.Empty);
+				GUI.skin.textField.fontSize = (int)(w / 23);
+				playerName = GUI.TextField(new Rect(profileRect.x, profileRect.y, colW * 3, profileRect.height * 0.125f), playerName);
+				GUI.Box(new Rect(w - profileRect.x - colW + guiPos * 2, profileRect.y, colW, colW), new GUIContent(rank.ToString(), rankTex));
 				string[] statusText = new string[]{ "K/D : " + statusKDR.ToString(), "Kills : " + statusKills.ToString(), "Deaths : " + statusDeaths.ToString(), "Statistics", "Close" };
-				float cellH = (rect3.height - colW) / 5;
+				float cellH = (profileRect.height - colW) / 5;
 				for (int i = 0; statusText.Length > i; i++)
 				{
 					if (i < 3)
 					{
-						GUI.Box(new Rect(rect3.x + colW * 3, rect3.y + colW + cellH * i, colW, cellH), statusText[i]);
+						GUI.Box(new Rect(profileRect.x + colW * 3, profileRect.y + colW + cellH * i, colW, cellH), statusText[i]);
 					}
 					else
 					{
-						if (GUI.Button(new Rect(rect3.x + colW * 3, rect3.y + colW + cellH * i, colW, cellH), statusText[i]))
+						if (GUI.Button(new Rect(profileRect.x + colW * 3, profileRect.y + colW + cellH * i, colW, cellH), statusText[i]))
 						{
 							if (i == 4)
 							{
@@ -435,33 +435,33 @@ public class Net : MonoBehaviour
 						}
 					}
 				}
-				Rect rect4 = new Rect(this.h * 0.8f * 1.618f + this.h * 0.1f + (guiPos * 2.5f + 2.5f * ((this.w - this.h * 0.8f * 1.618f) / 2 - this.h * 0.05f)), this.h * 0.05f, this.w - (this.h * 0.8f * 1.618f + this.h * 0.15f), this.h * 0.8f);
-				GUI.Box(rect4, string.Empty);
-				float height = rect4.height / 4f;
-				GUI.Box(new Rect(rect4.x, rect4.y, rect4.width, height), "Win : " + statusWon.ToString());
-				GUI.Box(new Rect(rect4.x, rect4.y + height * 1, rect4.width, height), "Lose : " + statusLost.ToString());
-				GUI.Box(new Rect(rect4.x, rect4.y + height * 2, rect4.width, height), "W/L : " + statusWLR.ToString());
-				GUI.Box(new Rect(rect4.x, rect4.y + height * 3, rect4.width, height), "times played : \n" + statusTimesPlayed.ToString());
+				Rect statistics = new Rect(h * 0.8f * 1.618f + h * 0.1f + (guiPos * 2.5f + 2.5f * ((w - h * 0.8f * 1.618f) / 2 - h * 0.05f)), h * 0.05f, w - (h * 0.8f * 1.618f + h * 0.15f), h * 0.8f);
+				GUI.Box(statistics, string.Empty);
+				float height = statistics.height / 4f;
+				GUI.Box(new Rect(statistics.x, statistics.y, statistics.width, height), "Win : " + statusWon.ToString());
+				GUI.Box(new Rect(statistics.x, statistics.y + height * 1, statistics.width, height), "Lose : " + statusLost.ToString());
+				GUI.Box(new Rect(statistics.x, statistics.y + height * 2, statistics.width, height), "W/L : " + statusWLR.ToString());
+				GUI.Box(new Rect(statistics.x, statistics.y + height * 3, statistics.width, height), "times played : \n" + statusTimesPlayed.ToString());
 				string[] slotStr = new string[]{ "Primary", "Secondary", "Tertiary" };
-				float weaponButtonH = rect3.height * 0.08f;
-				GUI.Box(new Rect(rect3.x, rect3.y + rect3.height * 0.125f, colW * 3, rect3.height * 0.08f), "Weapons");
+				float weaponButtonH = profileRect.height * 0.08f;
+				GUI.Box(new Rect(profileRect.x, profileRect.y + profileRect.height * 0.125f, colW * 3, profileRect.height * 0.08f), "Weapons");
 				for (int i = 0; 3 > i; i++)
 				{
-					float guiTopY = rect3.y + rect3.height * 0.125f + weaponButtonH;
-					float height2 = rect3.height - (rect3.height * 0.125f + weaponButtonH * 2 + cellH);
-					GUI.Box(new Rect(rect3.x + colW * i, guiTopY, colW, weaponButtonH), slotStr[i]);
-					float weaponInfoH = height2 / 7;
-					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH, colW, weaponInfoH), gunName[wepSlot[i]]);
-					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH, colW, weaponInfoH * 2), gunTex[wepSlot[i]]);
+					float guiTopY = profileRect.y + profileRect.height * 0.125f + weaponButtonH;
+					float infoAreaH = profileRect.height - (profileRect.height * 0.125f + weaponButtonH * 2 + cellH);
+					GUI.Box(new Rect(profileRect.x + colW * i, guiTopY, colW, weaponButtonH), slotStr[i]);
+					float weaponInfoH = infoAreaH / 7;
+					GUI.Box(new Rect(profileRect.x + colW * i, guiTopY + weaponButtonH, colW, weaponInfoH), gunName[wepSlot[i]]);
+					GUI.Box(new Rect(profileRect.x + colW * i, guiTopY + weaponButtonH + weaponInfoH, colW, weaponInfoH * 2), gunTex[wepSlot[i]]);
 					GUI.skin.box.alignment = TextAnchor.MiddleLeft;
-					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 3, colW, weaponInfoH), "DMG : " + gunDmg[wepSlot[i]]);
-					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 4, colW, weaponInfoH), "RPM : " + gunRpm[wepSlot[i]]);
-					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 5, colW, weaponInfoH), "REC : " + gunRec[wepSlot[i]]);
-					GUI.Box(new Rect(rect3.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 6, colW, weaponInfoH), "MAG : " + gunAmo[wepSlot[i]]);
+					GUI.Box(new Rect(profileRect.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 3, colW, weaponInfoH), "DMG : " + gunDmg[wepSlot[i]]);
+					GUI.Box(new Rect(profileRect.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 4, colW, weaponInfoH), "RPM : " + gunRpm[wepSlot[i]]);
+					GUI.Box(new Rect(profileRect.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 5, colW, weaponInfoH), "REC : " + gunRec[wepSlot[i]]);
+					GUI.Box(new Rect(profileRect.x + colW * i, guiTopY + weaponButtonH + weaponInfoH * 6, colW, weaponInfoH), "MAG : " + gunAmo[wepSlot[i]]);
 					GUI.skin.box.alignment = TextAnchor.MiddleCenter;
 					int prev = wepSlot[i];
 					bool dupe = true;
-					if (GUI.Button(new Rect(rect3.x + colW * i, rect3.y + rect3.height - cellH, colW / 2, cellH), "<"))
+					if (GUI.Button(new Rect(profileRect.x + colW * i, profileRect.y + profileRect.height - cellH, colW / 2, cellH), "<"))
 					{
 						wepSlot[i] = wepSlot[i] - 1;
 						while (dupe)
@@ -488,7 +488,7 @@ public class Net : MonoBehaviour
 							wepSlot[i] = prev;
 						}
 					}
-					if (GUI.Button(new Rect(rect3.x + colW * i + colW / 2, rect3.y + rect3.height - cellH, colW / 2, cellH), ">"))
+					if (GUI.Button(new Rect(profileRect.x + colW * i + colW / 2, profileRect.y + profileRect.height - cellH, colW / 2, cellH), ">"))
 					{
 						wepSlot[i] = wepSlot[i] + 1;
 						while (dupe)
@@ -538,9 +538,9 @@ public class Net : MonoBehaviour
 				PlayerPrefs.SetFloat("aimSensi", GUI.HorizontalSlider(slidar1, PlayerPrefs.GetFloat("aimSensi"), 1, 100));
 				float modeH = oh * 4 * 0.8f - oh * 2.5f;
 				GUI.Box(new Rect(oRect.x, oRect.y + oh + oh / 2, oRect.width * 0.2f, modeH), "AimMode");
-				float aimNow1 = oRect.x + oRect.width * 0.2f;
-				float aimNow2 = oRect.y + oh + oh / 2;
-				float aimNow3 = oRect.width * 0.8f;
+				float modeX = oRect.x + oRect.width * 0.2f;
+				float modeY = oRect.y + oh + oh / 2;
+				float modeW = oRect.width * 0.8f;
 				for (int i = 0; 3 > i; i++)
 				{
 					string p = null;
@@ -560,7 +560,7 @@ public class Net : MonoBehaviour
 					{
 						p = "[ " + p + " ]";
 					}
-					if (GUI.Button(new Rect(aimNow1 + aimNow3 / 3 * i, aimNow2, aimNow3 / 3, modeH), p))
+					if (GUI.Button(new Rect(modeX + modeW / 3 * i, modeY, modeW / 3, modeH), p))
 					{
 						PlayerPrefs.SetInt("aimMode", i);
 					}
@@ -599,7 +599,7 @@ public class Net : MonoBehaviour
 					{
 						p = "[ " + p + " ]";
 					}
-					if (GUI.Button(new Rect(aimNow1 + aimNow3 / 3 * i, oRect.y + oh * 4 * 0.8f, aimNow3 / 3, oh), p))
+					if (GUI.Button(new Rect(modeX + modeW / 3 * i, oRect.y + oh * 4 * 0.8f, modeW / 3, oh), p))
 					{
 						PlayerPrefs.SetInt("graphicQuality", i);
 						if (i == 0)
